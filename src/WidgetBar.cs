@@ -1,0 +1,53 @@
+using UnityEngine;
+
+public class WidgetBar : GuiWidget {
+	public float _progress;
+	
+	private UISlider 		_thumb;
+	private UIFilledSprite	_bar;
+	#region Unity methode
+	
+	
+	private void Start () {
+	
+	}
+	
+	private void Update () {
+	
+	}
+	#endregion
+	
+	
+	protected override void Setup()
+	{
+		_thumb = _slide.GetComponentInChildren<UISlider>();
+		_bar = _slide.GetComponentInChildren<UIFilledSprite>();
+		
+		_thumb.sliderValue = _progress;
+		_bar.fillAmount = _progress;
+	}
+	
+	#region APIs
+
+	
+	public void SetRelativeProgress(float f)
+	{
+		
+		_progress = Mathf.Clamp(f, 0.0f, 1.0f);
+		
+		_thumb.sliderValue = this._progress;
+		_bar.fillAmount = this._progress;
+		
+		if(_progress <= 0.001f)
+		{
+			_thumb.thumb.gameObject.SetActiveRecursively(false);
+			_bar.gameObject.SetActiveRecursively(false);
+		}
+		if(_progress > 0)
+		{
+			_thumb.thumb.gameObject.SetActiveRecursively(true);
+			_bar.gameObject.SetActiveRecursively(true);
+		}
+	}
+	#endregion	
+}
