@@ -1,6 +1,5 @@
 using UnityEngine;
 
-public delegate void CheckPointEvent(CheckPoint checkPoint);
 
 /// <summary>
 /// Trigger volume that reports a Player-tagged collider entering it through _onCheckPoint.

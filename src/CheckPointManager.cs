@@ -1,8 +1,5 @@
 using UnityEngine;
 
-public delegate void TurnEvent();
-public delegate void RepositioningEvent(Transform item);
-public delegate void CheckPoint_Past();
 
 public class CheckPointManager : MonoBehaviour
 {

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-public delegate void AnimIntroEnd();
-public delegate void CameraOnBuggy( GameObject buggy );
-public delegate void CameraIntroFade();
 
 public class PreRaceCamera : MonoBehaviour 
 {

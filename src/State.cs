@@ -1,11 +1,6 @@
 using UnityEngine;
 
 /// <summary>
-/// A state is run as a delegate that the owner's Update calls once per frame.
-/// </summary>
-public delegate void FSMState();
-
-/// <summary>
 /// Cycle: Start leads to Enter (once), then Run every Update, then Stop leads to Exit (once), then
 /// idle.
 /// </summary>
