@@ -262,9 +262,8 @@ public class Waypoints : MonoBehaviour
 
 					pos = new Vector3 (float.Parse(splitText[0]), float.Parse(splitText[1]), float.Parse(splitText[2]));
 					rot = new Quaternion (float.Parse(splitText[3]), float.Parse(splitText[4]), float.Parse(splitText[5]), float.Parse(splitText[6]));
-					// This clones this object's own transform, so each control point is a full
-					// copy of this GameObject and its components, including this script.
-					Transform temp = Instantiate (this.transform, pos, rot) as Transform;
+					// A bare object: a copy of this one would carry this script, whose Start loads the path again.
+					Transform temp = new GameObject (name + "_" + i).transform;
 					temp.position = pos;
 					temp.rotation = rot;
                     Debug.Log(temp.position);
