@@ -81,8 +81,6 @@ public static class Host
 
 	static IEnumerable<T> Live<T>() { return Object.FindObjectsOfType(typeof(T)).Cast<T>(); }
 
-	static IEnumerable<GuiScreen> Screens() { return Live<GuiScreen>(); }
-
 	// The widget a screen holds in FIELD, when it is shown.
 	static GameObject Slide(GuiScreen s, string field)
 	{
@@ -95,7 +93,7 @@ public static class Host
 	// What NGUI does on a click or press: the message goes to the button's GameObject.
 	static void Send(string field, string message)
 	{
-		foreach (GuiScreen s in Screens())
+		foreach (GuiScreen s in Live<GuiScreen>())
 		{
 			GameObject slide = Slide(s, field);
 			UIButton b = slide == null ? null : slide.GetComponentInChildren<UIButton>();
@@ -110,7 +108,7 @@ public static class Host
 	static void Show()
 	{
 		Console.WriteLine("level " + Application.loadedLevelName);
-		foreach (GuiScreen s in Screens())
+		foreach (GuiScreen s in Live<GuiScreen>())
 			foreach (FieldInfo f in s.GetType().GetFields())
 			{
 				GameObject slide = typeof(GuiWidget).IsAssignableFrom(f.FieldType) ? Slide(s, f.Name) : null;

@@ -47,7 +47,7 @@ public class GuiAccessoire : GuiScreen {
 	
 	public void OnBackAccessoire () {
 		
-		Debug.Log ("GuiAccessoire - OnNext");
+		Debug.Log ("GuiAccessoire - OnBack");
 		ChangeStateTo (new FSMState (BackEnter));
 		SendEvent (evtBack);
 		

@@ -46,7 +46,7 @@ public class GuiBuggy : GuiScreen {
 	
 	public void OnBack () {
 		
-		Debug.Log ("GuiBuggy - OnNext");
+		Debug.Log ("GuiBuggy - OnBack");
 		ChangeStateTo (new FSMState (BackEnter));
 		SendEvent (evtBack);
 		

@@ -16,7 +16,7 @@ public class GuiLien : GuiScreen {
 	/// </summary>
 	public void OnPlay () {
 		
-		Debug.Log ("GuiIntro - OnPlay");
+		Debug.Log ("GuiLien - OnPlay");
 		ChangeStateTo (new FSMState (PlayEnter));
 		SendEvent (evtPlay);
 		

@@ -41,7 +41,8 @@ public class InputManagerInterfaceBuggy : MonoBehaviour
 	
 	void onTouchEnd(Vector3 vec)
 	{
-		_onTouchEnd = true;
+		// Only a horizontal swipe leaves a step pending; a tap must not, or the next swipe steps twice.
+		_onTouchEnd = _inputMobile == "right" || _inputMobile == "left";
 	}
 	
 }

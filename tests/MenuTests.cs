@@ -22,9 +22,10 @@ public class MenuTests : HostTest
 
 	static string Kept() { return GameManager.Buggy + " " + (GameManager.Accessory1 ? 1 : 0) + (GameManager.Accessory2 ? 1 : 0) + (GameManager.Accessory3 ? 1 : 0); }
 
+	// A tap first (as on a button), then one swipe.
 	static void Swipe(int dx)
 	{
-		Do("mouse down 640 360", "frames 1", "mouse drag " + (640 + dx / 2) + " 360", "frames 1", "mouse drag " + (640 + dx) + " 360", "frames 1",
+		Do("mouse down 100 100", "frames 1", "mouse up 100 100", "frames 1", "mouse down 640 360", "frames 1", "mouse drag " + (640 + dx / 2) + " 360", "frames 1", "mouse drag " + (640 + dx) + " 360", "frames 1",
 			"mouse up " + (640 + dx) + " 360", "seconds 1");
 	}
 

@@ -12,13 +12,15 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Xml.Linq;
 
-// GameServer PORT [--custom BUGGY=ACCESSORIES]... [--boosts N]   e.g. GameServer 8080 --custom 2=1,3 --boosts 50
+// GameServer PORT [--custom BUGGY=ACCESSORIES]... [--boosts N] [--error SERVICE=CODE]...   e.g. GameServer 8080 --custom 2=1,3 --boosts 50
+// (PORT 0 picks a free port; --error makes that service answer the error code, e.g. --error init=ERR99)
 // dispatch.php?service=init|login|buggy|debut_partie|fin_partie (form fields), scene/w_NAME.unity3d, ghost?track=N
 public class GameServer
 {
 	readonly HttpListener _listener = new HttpListener();
 	readonly Dictionary<string, string> _custom;   // buggy id -> accessories held, e.g. "1,3"
 	readonly string _boosts;
+	readonly Dictionary<string, string> _errors;   // service -> error code it answers
 	readonly Dictionary<string, string> _games = new Dictionary<string, string>();   // id_partie -> track
 	readonly Dictionary<string, (float time, string ghost)> _best = new Dictionary<string, (float, string)>();   // track -> best run
 	int _lastId;
@@ -26,12 +28,17 @@ public class GameServer
 	public int Port { get; private set; }
 	public string Address => "http://127.0.0.1:" + Port;
 
-	GameServer(Dictionary<string, string> custom, string boosts) { _custom = custom ?? new Dictionary<string, string>(); _boosts = boosts ?? "0"; }
+	GameServer(Dictionary<string, string> custom, string boosts, Dictionary<string, string> errors)
+	{
+		_custom = custom ?? new Dictionary<string, string>();
+		_boosts = boosts ?? "0";
+		_errors = errors ?? new Dictionary<string, string>();
+	}
 
 	// port 0 picks a free one (see Port)
-	public static GameServer Start(int port = 0, Dictionary<string, string> custom = null, string boosts = "0")
+	public static GameServer Start(int port = 0, Dictionary<string, string> custom = null, string boosts = "0", Dictionary<string, string> errors = null)
 	{
-		GameServer server = new GameServer(custom, boosts);
+		GameServer server = new GameServer(custom, boosts, errors);
 		if (port == 0)
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -52,7 +59,7 @@ public class GameServer
 		{
 			HttpListenerContext ctx;
 			try { ctx = await _listener.GetContextAsync(); } catch (Exception) { return; }
-			try { lock (this) Handle(ctx); }
+			try { Handle(ctx); }   // one request at a time
 			catch (Exception e) { Console.Error.WriteLine(e); ctx.Response.StatusCode = 500; }
 			ctx.Response.Close();
 		}
@@ -79,12 +86,16 @@ public class GameServer
 	XElement Dispatch(NameValueCollection f, string self)
 	{
 		XElement answer = new XElement("reponse");
-		string err = string.Empty;
-		switch (f["service"])
+		string service = f["service"] ?? string.Empty;
+		string err = _errors.TryGetValue(service, out string set) ? set : string.Empty;
+		switch (err == string.Empty ? service : "failed")
 		{
 			case "init":
 				if (Empty(f["key"])) err = "ERR98";
 				answer.Add(new XElement("path", err == string.Empty ? self : string.Empty));
+				break;
+			case "failed":
+				if (service == "init") answer.Add(new XElement("path", string.Empty));   // the client reads path even after an error
 				break;
 			case "login":
 				if (Empty(f["email"]) || Empty(f["password"])) err = "ERR06";
@@ -128,21 +139,22 @@ public class GameServer
 
 	public static void Main(string[] args)
 	{
-		Dictionary<string, string> custom = new Dictionary<string, string>();
+		Dictionary<string, string> custom = new Dictionary<string, string>(), errors = new Dictionary<string, string>();
 		string boosts = "0";
 		int port = args.Length > 0 && int.TryParse(args[0], out int p) ? p : -1;
 		for (int i = 1; i + 1 < args.Length; i += 2)
 		{
 			if (args[i] == "--boosts") boosts = args[i + 1];
-			else if (args[i] == "--custom" && args[i + 1].Contains('=')) custom[args[i + 1].Split('=')[0]] = args[i + 1].Split('=')[1];
+			else if ((args[i] == "--custom" || args[i] == "--error") && args[i + 1].Contains('='))
+				(args[i] == "--custom" ? custom : errors)[args[i + 1].Split('=')[0]] = args[i + 1].Split('=')[1];
 			else port = -1;
 		}
 		if (port < 0 || args.Length % 2 == 0)
 		{
-			Console.Error.WriteLine("usage: GameServer PORT [--custom BUGGY=ACCESSORIES]... [--boosts N]");
+			Console.Error.WriteLine("usage: GameServer PORT [--custom BUGGY=ACCESSORIES]... [--boosts N] [--error SERVICE=CODE]...");
 			Environment.Exit(2);
 		}
-		GameServer server = Start(port, custom, boosts);
+		GameServer server = Start(port, custom, boosts, errors);
 		Console.WriteLine("GameServer listening on " + server.Address + "/");
 		Thread.Sleep(Timeout.Infinite);
 	}
