@@ -24,7 +24,8 @@ public static class Host
 					string p = args[++i];
 					if (p != "editor" && p != "web" && p != "ios") { Console.Error.WriteLine("--platform editor|web|ios"); return 2; }
 					EngineHost.IsEditor = p == "editor";
-					EngineHost.IsWebPlayer = p == "web";
+					// The editor plays the web-player build, so it reads the page address (--src) too.
+					EngineHost.IsWebPlayer = p != "ios";
 					break;
 				case "--src": EngineHost.SrcValue = args[++i]; break;
 				case "--data": EngineHost.DataPath = Path.GetFullPath(args[++i]); break;
@@ -128,7 +129,7 @@ public static class Host
 		if (GameManager.CheckData())
 			Console.WriteLine("  kept: " + GameManager.Buggy + " accessories " + GameManager.Accessory1 + "/" + GameManager.Accessory2 + "/" + GameManager.Accessory3 + ", track " + GameManager.Track);
 		Buggy buggy = Object.FindObjectOfType(typeof(Buggy)) as Buggy;
-		if (buggy != null)
+		if (buggy != null && buggy._car != null)
 			Console.WriteLine("  buggy at " + buggy.transform.position + ", speed " + buggy.GetSpeed().ToString("0.0", CultureInfo.InvariantCulture) + " m/s");
 	}
 }

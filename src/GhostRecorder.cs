@@ -79,6 +79,8 @@ public class GhostRecorder : MonoBehaviour
 	public void OnSave()
 	{
 		ChangeStateTo( new FSMState(this.SaveEnter) );
+		// Entered at once: the race reads the string in its next Update, which can come before the next fixed step.
+		_stateCurrent();
 	}
 	
 	/// <summary>

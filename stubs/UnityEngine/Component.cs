@@ -18,7 +18,6 @@ namespace UnityEngine
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 
-		public Component GetComponent(Type type) { return _go.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return _go.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return _go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return _go.GetComponentsInChildren<T>(); }

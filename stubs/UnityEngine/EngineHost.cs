@@ -52,6 +52,7 @@ namespace UnityEngine
 		public static void LoadNow(string name)
 		{
 			_loadName = null;
+			_loadOp = null;
 			Load(name);
 			Compact();
 		}

@@ -18,5 +18,5 @@ namespace UnityEngine
 		public Vector2 position { get; internal set; }
 	}
 
-	public enum KeyCode { None = 0, A = 97 }
+	public enum KeyCode { A = 97 }
 }
