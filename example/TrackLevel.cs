@@ -63,6 +63,7 @@ public static class TrackLevel
 		{
 			GameObject root = Scene.Obj("buggy" + n, null, typeof(Rigidbody));
 			root.tag = "Player";
+			root.rigidbody.mass = 1000f;
 			Transform body = Scene.Box("Buggy", root.transform).transform;
 			for (int i = 1; i <= 3; i++)
 				Place(Scene.Box("accessory" + i, body), new Vector3(0f, 0.6f, 0.3f * i - 0.6f), Quaternion.identity, Vector3.one * 0.3f);
@@ -76,7 +77,7 @@ public static class TrackLevel
 				Vector3 p = new Vector3(i % 2 == 0 ? -0.6f : 0.6f, -0.5f, i < 2 ? 0.7f : -0.7f);
 				wheels[i] = Scene.Add<WheelCollider>(Scene.Obj("wheel" + w, root.transform), "radius", 0.6f);
 				wheels[i].transform.localPosition = p;
-				meshes[i] = Place(Scene.Box("wheelMesh" + w, root.transform), root.transform.TransformPoint(p), Quaternion.identity, new Vector3(0.3f, 1f, 1f)).transform;
+				meshes[i] = Place(Scene.Box("wheelMesh" + w, root.transform), p, Quaternion.identity, new Vector3(0.3f, 1f, 1f)).transform;
 			}
 			SoundController sound = root.AddComponent<SoundController>();
 			Scene.Add<Car>(root, "sound", sound, "_wheels", wheels, "_wheelGraphics", meshes);
@@ -84,6 +85,8 @@ public static class TrackLevel
 			root.AddComponent<CrashController>();
 			Scene.Obj("targetCam", root.transform).transform.localPosition = Vector3.up;
 			Scene.Obj("BlobShadow", root.transform, typeof(BlobShadowController));
+			// Far below the play area, as BuggyFactory2 keeps its ghost holder: a copy made without a pose starts there.
+			root.transform.position = Vector3.up * -1000f;
 			return root;
 		});
 	}
@@ -131,21 +134,20 @@ public static class TrackLevel
 		GameObject boosts = Scene.Obj("BoostManager", null, typeof(BoostManager));
 		for (int s = 1; s < 4; s++)
 		{
-			GameObject pickup = Place(Scene.Obj("Boost" + s, boosts.transform), At(s, 0.3f), Heading(s), Vector3.one);
-			Scene.Add<BoxCollider>(pickup, "isTrigger", true, "size", Vector3.one * 3f);
+			GameObject pickup = Place(Scene.Obj("Boost" + s, boosts.transform), At(s, 0.35f), Heading(s), Vector3.one);
+			Scene.Add<BoxCollider>(pickup, "isTrigger", true, "size", Vector3.one * 4f);
 			Scene.Add<Boost>(pickup, "_boostValue", 0.35f);
 			Scene.Box("Mesh", pickup.transform).AddComponent<Rotate>();
 		}
 
 		// One zone of each kind, and the effects they and the buggy show.
-		GameObject dust = Scene.Obj("BuggyDustFX");
-		BuggyDustFX dustFX = Scene.Add<BuggyDustFX>(dust, "_particlePrefab", Particles("Dust"), "_minSpeed", 3f, "_offset", new Vector3(0f, -0.5f, -1.5f));
+		BuggyDustFX dustFX = Scene.Add<BuggyDustFX>(Scene.Obj("BuggyDustFX"), "_particlePrefab", Particles("Dust"), "_minSpeed", 3f, "_offset", new Vector3(0f, -0.5f, -1.5f));
 		Scene.Add<DustToggle>(Zone("Sand", 0, 0.5f, new Vector3(24f, 6f, 2f * b), false), "_dustFX", dustFX);
 		GameObject mud = Zone("Mud", 2, 0.6f, new Vector3(24f, 6f, 6f), false);
 		mud.AddComponent<TriggerSlowDownRigidBody>();
 		Scene.Add<TriggerParticle>(mud, "_particlePrefab", Particles("Splash"));
 		Zone("Ice", 1, 0.75f, new Vector3(24f, 6f, 8f), false).AddComponent<TriggerDriftCar>();
-		GameObject ramp = Zone("Ramp", 3, 0.25f, new Vector3(24f, 1f, 3f), true);
+		GameObject ramp = Zone("Ramp", 3, 0.25f, new Vector3(24f, 1f, 6f), true);
 		ramp.AddComponent<TriggerBoostTremplins>();
 		Scene.Add<ColliderParticle>(ramp, "_particlePrefab", Particles("Sparks"));
 		GameObject pit = Zone("Pit", 0, 0.5f, new Vector3(6f, 6f, 20f), false);
@@ -176,15 +178,13 @@ public static class TrackLevel
 		pathData._filename = "path";
 		Scene.Add<Waypoints>(Scene.Obj("PathWaypoints"), "_data", pathData);
 
-		GhostPlayer ghostPlayer;
 		if (checker)
 		{
 			GameObject screen = Scene.Obj("RaceChecker");
 			GuiRaceChecker check = screen.AddComponent<GuiRaceChecker>();
 			Scene.Widget<GuiWidget>(screen, "_background", Scene.LabelPrefab("_background"));
 			Scene.Widget<WidgetBar>(screen, "_loadingBar", Scene.BarPrefab("LoadingBar"));
-			ghostPlayer = Scene.Add<GhostPlayer>(screen, "_buggySetup", new GhostBuggySetup());
-			Scene.Add<RaceChecker>(screen, "_gui", check, "_ghostPlayer", ghostPlayer);
+			Scene.Add<RaceChecker>(screen, "_gui", check, "_ghostPlayer", Scene.Add<GhostPlayer>(screen, "_buggySetup", new GhostBuggySetup()));
 			return;
 		}
 
@@ -213,7 +213,7 @@ public static class TrackLevel
 
 		GameObject race = Scene.Obj("RaceTimeTrial");
 		GhostRecorder recorder = Scene.Add<GhostRecorder>(race, "_samplingRate", 10, "_buggySetup", new GhostBuggySetup());
-		ghostPlayer = Scene.Add<GhostPlayer>(race, "_buggySetup", new GhostBuggySetup());
+		GhostPlayer ghostPlayer = Scene.Add<GhostPlayer>(race, "_buggySetup", new GhostBuggySetup());
 		Scene.Add<RaceTimeTrial>(race, "_gui", gui, "_ghostRecorder", recorder, "_ghostPlayer", ghostPlayer, "_fadeOpaque", fades[0],
 			"_fadeTransparent", fades[1], "_camIntro", camIntro, "_startingPoint", start.transform, "_minimap", activator);
 	}

@@ -1,0 +1,307 @@
+// Jobs 9 to 21 on the tracks: the race played by touches through the host's track levels, then the rules they rest on.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class TrackTests : HostTest
+{
+	static GuiWidget W(string field) { return (GuiWidget)Scene.Get(Live<GuiTimeTrial>(), field); }
+	static bool Shown(string field) { return W(field).GetGameObject().active; }
+	// What a widget shows, e.g. "1/3 1/1" for the lap widget.
+	static string Text(string field) { return string.Join(" ", W(field).GetGameObject().GetComponentsInChildren<UILabel>().Select(l => l.text).Where(t => t != "")); }
+	static Transform Car { get { return BuggyFactory2._buggy.transform; } }
+	static float Speed { get { return Car.rigidbody.velocity.magnitude; } }
+	static Transform Checkpoint(int i) { return Live<CheckPointManager>()._listCheckPoint[i].transform; }
+	static T Named<T>(string name) where T : Component { return Object.FindObjectsOfType(typeof(T)).Cast<T>().First(c => c.name == name); }
+
+	static void ToRace(string level = "desert") { Do("level " + level, "seconds 6.2"); }
+
+	// A shortcut across the track: the buggy put at a pose, at a speed along its heading, for a frame.
+	static void Put(Vector3 position, Quaternion rotation, float speed = 0f)
+	{
+		Car.position = new Vector3(position.x, 1f, position.z);
+		Car.rotation = rotation;
+		Car.rigidbody.velocity = Car.forward * speed;
+		Do("frames 2");
+	}
+	static void Put(Transform at, float speed = 0f) { Put(at.position, at.rotation, speed); }
+
+	Vector3 _target;
+
+	// As a player drives: a finger on the right or left third of the screen turns toward the path 13 m ahead.
+	void Drive(float seconds, Func<bool> until = null)
+	{
+		WaypointsFromAnim path = Live<WaypointsFromAnim>();
+		for (float t = 0f; t < seconds && (until == null || !until()); t += 0.05f)
+		{
+			float at = path.GetRelativePosition(path.GetNearestPoint(Car.position));
+			if (at >= 0f) _target = path.getPointAt((at + 0.05f) % 1f);
+			float side = Vector3.Dot(Car.right, (_target - Car.position).normalized);
+			Do(side > 0.1f ? "touch 1100 360" : side < -0.1f ? "touch 180 360" : "release", "seconds 0.05");
+		}
+		Do("release");
+	}
+
+	// Job 9: the track builds the chosen model, with its chosen accessories, at the start point.
+	[Fact]
+	public void BuggySpawnsTheChosenModelAtTheStart()
+	{
+		GameManager.Buggy = Buggydata.TYPEBUGGY.BUGGY2;
+		GameManager.Accessory1 = GameManager.Accessory3 = true;
+		Do("level desert", "frames 2");
+		Assert.NotNull(Car.FindChild("Buggy/model2"));
+		Assert.Equal("101", string.Concat(Enumerable.Range(1, 3).Select(i => Car.FindChild("Buggy/accessory" + i).gameObject.active ? 1 : 0)));
+		Assert.Equal(Live<BuggySetup>()._data._startingPoint.position, Car.position);
+	}
+
+	// Job 10: fade and intro camera, 3-2-1, the race widgets; Pause, Resume, Respawn, Retry (back to the countdown), Home.
+	[Fact]
+	public void RaceRunsFromTheIntroThroughPauseRetryAndHome()
+	{
+		Do("level desert", "seconds 1");
+		Renderer fade = Live<RaceTimeTrial>()._fadeOpaque.GetComponent<Renderer>();
+		Assert.Equal("CamParent", Camera.main.transform.parent.name);
+		Assert.True(fade.material.color.a < 0.1f && !Shown("_countDownWidget"));
+		Do("seconds 1.9");
+		Assert.True(fade.material.color.a > 0.3f);
+		Do("seconds 0.6");
+		Assert.Null(Camera.main.transform.parent);
+		Assert.Equal("3", Text("_countDownWidget"));
+		Do("seconds 2.7");
+		Assert.Equal("1/3 1/1", Text("_tourWidget"));
+		Assert.Equal(Car.gameObject, Camera.main.GetComponent<BuggyCameraFollow>()._buggyFollow);
+		Drive(2f);
+		Assert.StartsWith("00:02:", Text("_chronoWidget"));
+		Do("click _btnPause", "frames 2");
+		Assert.True(new[] { "_btnResume", "_btnRetry", "_btnRespawn", "_btnHome" }.All(Shown) && !Shown("_chronoWidget"));
+		Vector3 at = Car.position;
+		Do("seconds 1", "click _btnResume", "frames 2");
+		Assert.StartsWith("00:02:", Text("_chronoWidget"));
+		Assert.True(Speed > 5f && Car.position != at);
+		Do("click _btnPause", "frames 2", "click _btnRespawn", "frames 1");
+		Assert.True((Car.position - Checkpoint(0).position).magnitude < 1f);
+		GameObject first = Car.gameObject;
+		Do("click _btnPause", "frames 2", "click _btnRetry", "frames 5");
+		Assert.True(first == null && Car.position == Live<BuggySetup>()._data._startingPoint.position);
+		Assert.Equal("3", Text("_countDownWidget"));
+		Do("seconds 3.2");
+		Assert.StartsWith("00:00:", Text("_chronoWidget"));
+		Do("click _btnPause", "frames 2", "click _btnHome", "frames 3");
+		Assert.Equal("1bis_lien", Application.loadedLevelName);
+	}
+
+	// Jobs 10 and 14: three laps driven by touches end with the results; the run is saved as XML and replayed, the camera on it.
+	[Fact]
+	public void ThreeLapsByTouchEndWithTheResultsAndTheReplay()
+	{
+		ToRace();
+		Drive(150f, () => Shown("_chronoEndWidget"));
+		Assert.Matches(@"^0[01]:[0-5]\d:\d{3}$", Text("_chronoEndWidget"));
+		Assert.True(Shown("_btnRetry") && Shown("_btnHome") && !Shown("_btnPause"));
+		string xml = Live<RaceTimeTrial>()._ghostRecorder.GetStringGhostRecord();
+		Assert.InRange(GhostRecord.Load(xml)._frameList.Count, 200, 1500);
+		GameObject ghost = Camera.main.GetComponent<BuggyCameraFollow>()._buggyFollow;
+		Assert.Equal("GhostBuggy", ghost.name);
+		Assert.False(BuggyFactory2._buggy.active);
+		Vector3 at = ghost.transform.position;
+		Do("seconds 0.5");
+		Assert.NotEqual(at, ghost.transform.position);
+	}
+
+	// Job 12: a skipped checkpoint warns, facing backwards shows the wrong-way sign, straying too far or taking a checkpoint out
+	// of order puts the buggy back at the current checkpoint.
+	[Fact]
+	public void CheckpointsWarnAndPutTheBuggyBack()
+	{
+		ToRace();
+		Drive(2f);
+		Put(Checkpoint(1).position + Checkpoint(1).forward * 10f, Checkpoint(1).rotation, 10f);
+		Do("frames 2");
+		Assert.True(Shown("_warningWidget"));
+		Put(Checkpoint(2));
+		Assert.True((Car.position - Checkpoint(0).position).magnitude < 1f);
+		Assert.False(Shown("_sensWidget"));
+		Put(Checkpoint(0).position, Quaternion.Euler(0f, 180f, 0f));
+		Do("seconds 1.2");
+		Assert.True(Shown("_sensWidget"));
+		Put(Checkpoint(0).position + Vector3.left * 30f, Checkpoint(0).rotation);
+		Do("frames 1");
+		Assert.True((Car.position - Checkpoint(0).position).magnitude < 1f);
+	}
+
+	// Checkpoints count only in order; checkpoint 0 after the last ends a lap, the lap chrono starts again and the best lap is kept.
+	[Fact]
+	public void LapsEndAtCheckpointZeroAfterTheLastAndKeepTheBest()
+	{
+		ToRace();
+		Put(Checkpoint(0));
+		Put(Checkpoint(2));
+		Do("seconds 2");
+		foreach (int i in new[] { 1, 2, 3, 0 }) Put(Checkpoint(i));
+		Assert.Equal("2/3 1/1", Text("_tourWidget"));
+		Assert.StartsWith("00:02:", Text("_chronoWidgetBest"));
+		foreach (int i in new[] { 3, 1, 2, 3, 0 }) Put(Checkpoint(i));
+		Assert.Equal("3/3 1/1", Text("_tourWidget"));
+		Assert.StartsWith("00:00:", Text("_chronoWidgetBest"));
+		Do("seconds 1");
+		Assert.StartsWith("00:01:", Text("_chronoWidgetRace"));
+		foreach (int i in new[] { 1, 2, 3, 0 }) Put(Checkpoint(i));
+		Do("seconds 1.5");
+		Assert.StartsWith("00:03:", Text("_chronoEndWidget"));
+	}
+
+	// The countdown shows 3, 2 and 1 a second apart, then starts the race and its chrono.
+	[Fact]
+	public void CountdownTicksThreeTwoOneThenStartsTheRace()
+	{
+		Do("level desert", "seconds 3");
+		List<string> shown = new List<string>();
+		int frames = 0;
+		for (; frames < 300 && !Shown("_chronoWidget"); frames++)
+		{
+			if (Shown("_countDownWidget") && (shown.Count == 0 || shown.Last() != Text("_countDownWidget"))) shown.Add(Text("_countDownWidget"));
+			Do("frames 1");
+		}
+		Assert.Equal(new[] { "3", "2", "1" }, shown);
+		Assert.InRange(frames, 180, 190);
+	}
+
+	// Job 13: a pickup flies to the buggy, fills the gauge shown on the boost bar, and comes back after its delay.
+	[Fact]
+	public void BoostPickupFillsTheGaugeAndComesBack()
+	{
+		ToRace();
+		Boost[] pickups = Object.FindObjectsOfType(typeof(Boost)).Cast<Boost>().ToArray();
+		Vector3[] homes = pickups.Select(p => p.transform.position).ToArray();
+		Drive(20f, () => BoostManager.getBoostValue() > 0f);
+		Do("frames 20");
+		Assert.Equal(0.35f, ((WidgetBar)W("_boostBar"))._progress, 3);
+		Boost taken = Assert.Single(pickups, p => !p.GetComponentInChildren<MeshRenderer>().enabled);
+		Assert.NotEqual(homes[Array.IndexOf(pickups, taken)], taken.transform.position);
+		Do("seconds 5");
+		Assert.True(pickups.All(p => p.GetComponentInChildren<MeshRenderer>().enabled));
+		Assert.Equal(homes, pickups.Select(p => p.transform.position));
+	}
+
+	// Job 16: mud slows, the ramp speeds up, ice changes the wheels' grip through Car, the pit puts the buggy back, sand turns
+	// the dust on and off, and the track's drag reaches Car.
+	[Fact]
+	public void TrackZonesActOnTheBuggy()
+	{
+		ToRace("city");
+		Assert.Equal(1.5f, TrackData.DragMultiplierX());
+		Transform mud = Live<TriggerSlowDownRigidBody>().transform, ramp = Live<TriggerBoostTremplins>().transform;
+		Put(mud, 15f);
+		Do("seconds 0.2");
+		Assert.True(Speed < 14f);
+		Assert.False(Live<BuggyDustFX>()._showParticle);
+		Put(ramp.position - ramp.forward * 2f, ramp.rotation, 15f);
+		Do("seconds 0.3");
+		Assert.True(Speed > 17f);
+		Put(Live<TriggerDriftCar>().transform, 10f);
+		Assert.Equal(2f, Car.GetComponentInChildren<WheelCollider>().forwardFriction.stiffness);
+		Put(Live<DustToggle>().transform);
+		Assert.Equal(1f, Car.GetComponentInChildren<WheelCollider>().forwardFriction.stiffness);
+		Assert.True(Live<BuggyDustFX>()._showParticle);
+		Put(Live<TriggerRespawnBuggy>().transform);
+		Assert.True((Car.position - Checkpoint(0).position).magnitude < 0.1f);
+	}
+
+	// Job 17: dust behind the moving buggy, particles on the ramp and in the mud, the crash sound at its strength, skid marks
+	// while sliding, the blob shadow, UV scale and scroll, spinning and followed objects, the front camera on the path, the quad.
+	[Fact]
+	public void EffectsFollowTheBuggy()
+	{
+		ToRace();
+		Drive(1.5f);
+		Assert.True(Named<ParticleSystem>("__DustBuggy").enableEmission);
+		Assert.True((Car.position + Vector3.up * 8.246965f - Car.FindChild("BlobShadow").position).magnitude < 1e-3f);
+		Transform ramp = Live<TriggerBoostTremplins>().transform;
+		Put(ramp.position - ramp.forward * 2f, ramp.rotation, 15f);
+		AudioSource crash = Car.GetComponentsInChildren<AudioSource>()[0];
+		Assert.True(crash.isPlaying && crash.volume >= 0.5f && crash.volume <= 1f);
+		Assert.True(Named<ParticleSystem>("Sparks(Clone)").isPlaying);
+		Put(Live<TriggerSlowDownRigidBody>().transform, 15f);
+		Assert.True(Named<ParticleSystem>("Splash(Clone)").isPlaying);
+		Put(Checkpoint(0).position, Checkpoint(0).rotation, 0f);
+		Car.rigidbody.velocity = Car.right * 10f;
+		Do("frames 3");
+		Assert.NotEmpty(Live<Skidmarks>().GetComponent<MeshFilter>().mesh.vertices);
+		Material water = Live<UVSlider>().GetComponent<Renderer>().sharedMaterial;
+		Assert.True(water.GetTextureOffset("_MainTex").y > 5f && water.GetTextureScale("_MainTex").x > 1f);
+		Assert.NotEqual(Quaternion.identity, Live<Rotate>().transform.rotation);
+		Assert.Equal(Camera.main.transform.position, Live<SetPosition>().transform.position);
+		Vector3 anchor = Live<AnchorToSpline>().transform.position;
+		Assert.Equal(Live<WaypointsFromAnim>().GetNearestPoint(Car.position), anchor);
+		Assert.Equal(anchor, Live<BuggyCameraFront>().transform.position);
+		Assert.Equal(4, Live<MshQuad>().GetComponent<MeshFilter>().mesh.vertices.Length);
+	}
+
+	// Job 18: the reticle follows the buggy on the map; MinimapActivator keeps its view hidden, as its _isNeeded says.
+	[Fact]
+	public void MinimapReticleFollowsTheBuggy()
+	{
+		ToRace();
+		Drive(3f);
+		Transform map = Live<Minimap>().transform;
+		Vector3 expected = map.TransformPoint(Car.position / 10f);
+		expected.y = 0.1f;
+		Assert.True((map.FindChild("Reticle").position - expected).magnitude < 0.5f);
+		MinimapActivator activator = Live<RaceTimeTrial>()._minimap;
+		Assert.False(activator.gameObject.active || activator._rtt.active);
+	}
+
+	// Job 20: holding A plays the track animation, records the waypoints and prints the path once the loop closes.
+	[Fact]
+	public void HoldingARecordsThePathAndPrintsIt()
+	{
+		Do("level desert", "key A", "frames 2", "key none", "seconds 1");
+		Match length = Regex.Match(Output.ToString(), @"LENGTH : (\d+)\n((?:[\d.E-]+:-?[\d.]+\|1\|-?[\d.]+\|.*\n)+)");
+		Assert.True(length.Success);
+		int n = int.Parse(length.Groups[1].Value);
+		Assert.InRange(n, 25, 40);
+		Assert.Equal(n, length.Groups[2].Value.Split('\n').Length - 1);
+		Assert.Equal(n + 1, Live<WaypointsFromAnim>()._data._controlPoints.Length);
+	}
+
+	// Job 21: ParsePath gives lane positions and rotations along the `path` resource; Waypoints reads its control points from
+	// it (each a bare object) and answers the nearest point and the length.
+	[Fact]
+	public void PathFilesGiveLanesAndTheNearestPoint()
+	{
+		Do("level desert", "frames 3");
+		Assert.Equal(new Vector3(25f, 1f, 40f), ParsePath.GetPosition(50f));
+		Vector3 lane2 = ParsePath.GetPosition(25f, 2);
+		Assert.Equal(25f, lane2.x);
+		Assert.Equal(25.0, lane2.z, 1);
+		Assert.Equal(new Quaternion(0f, 1f, 0f, 0f), ParsePath.GetRotation(55f));
+		Assert.Equal(75f, ParsePath.GetCenterX());
+		Waypoints path = Assert.Single(Object.FindObjectsOfType(typeof(Waypoints)).Cast<Waypoints>());
+		Assert.Equal(16, path._data._controlPoints.Length);
+		Assert.Equal(260.0, path.GetWayLength(), 2);
+		Assert.True((path.GetNearestPoint(new Vector3(0f, 1f, 45f)) - new Vector3(0f, 1f, 40f)).magnitude < 1e-3f);
+	}
+
+	// A ghost record saves as one line of XML, positions rounded down to 0.1 and rotations to 0.001, and loads back.
+	[Fact]
+	public void GhostRecordSavesCompactXmlAndLoadsItBack()
+	{
+		GhostRecord record = new GhostRecord();
+		GhostFrame frame = new GhostFrame();
+		frame.t = 1.5f;
+		frame.b._position = new Vector3(1.26f, -1.23f, 0f);
+		frame.fl._rotation = new Quaternion(0.12345f, 0f, 0f, 0.5f);
+		record._frameList.Add(frame);
+		record._frameList.Add(new GhostFrame());
+		string xml = record.Save();
+		Assert.StartsWith("<?xml version=", xml);
+		Assert.DoesNotContain("\n", xml);
+		GhostFrame loaded = GhostRecord.Load(xml)._frameList[0];
+		Assert.Equal(new[] { 1.5f, 1.2f, -1.3f, 0f, 0.123f, 0.5f }, new[] { loaded.t, loaded.b.px, loaded.b.py, loaded.b.pz, loaded.fl.rx, loaded.fl.rw });
+		Assert.Equal(2, GhostRecord.Load(xml)._frameList.Count);
+	}
+}
