@@ -80,6 +80,8 @@ public static class TrackLevel
 				meshes[i] = Place(Scene.Box("wheelMesh" + w, root.transform), p, Quaternion.identity, new Vector3(0.3f, 1f, 1f)).transform;
 			}
 			SoundController sound = root.AddComponent<SoundController>();
+			foreach (string clip in new[] { "_crash", "_boost", "_decompte321", "_checkPointOk", "_checkPointFailed" })
+				Scene.Set(sound, clip, new AudioClip { name = clip });
 			Scene.Add<Car>(root, "sound", sound, "_wheels", wheels, "_wheelGraphics", meshes);
 			Scene.Add<Buggy>(root, "_distanceMax", 25, "_distanceMin", 12);
 			root.AddComponent<CrashController>();

@@ -16,6 +16,8 @@ public class TrackTests : HostTest
 	static Transform Car { get { return BuggyFactory2._buggy.transform; } }
 	static float Speed { get { return Car.rigidbody.velocity.magnitude; } }
 	static Transform Checkpoint(int i) { return Live<CheckPointManager>()._listCheckPoint[i].transform; }
+	// The buggy's sound source that plays the clip of SoundController's field, e.g. "_boost".
+	static AudioSource Sound(string clip) { return Car.GetComponentsInChildren<AudioSource>().First(a => a.clip == (AudioClip)Scene.Get(Car.GetComponent<SoundController>(), clip)); }
 	static T Named<T>(string name) where T : Component { return Object.FindObjectsOfType(typeof(T)).Cast<T>().First(c => c.name == name); }
 
 	static void ToRace(string level = "desert") { Do("level " + level, "seconds 6.2"); }
@@ -71,6 +73,7 @@ public class TrackTests : HostTest
 		Do("seconds 0.6");
 		Assert.Null(Camera.main.transform.parent);
 		Assert.Equal("3", Text("_countDownWidget"));
+		Assert.True(Sound("_decompte321").isPlaying);
 		Do("seconds 2.7");
 		Assert.Equal("1/3 1/1", Text("_tourWidget"));
 		Assert.Equal(Car.gameObject, Camera.main.GetComponent<BuggyCameraFollow>()._buggyFollow);
@@ -112,6 +115,46 @@ public class TrackTests : HostTest
 		Assert.NotEqual(at, ghost.transform.position);
 	}
 
+	// Job 11: with no finger the buggy drives off by itself and the camera follows; a finger on the right or left third steers,
+	// the reverse button backs up, two fingers boost past the top speed while the gauge lasts, widening the camera; a flipped
+	// buggy is set upright, one stuck in the air is put back on the path after 5 s.
+	[Fact]
+	public void TouchesDriveSteerReverseAndBoostTheBuggy()
+	{
+		ToRace();
+		Do("seconds 2");
+		Assert.True(Speed > 8f && Car.forward == Vector3.forward);
+		Assert.True((Camera.main.transform.position - Car.TransformPoint(new Vector3(0f, 4f, -7f))).magnitude < 4f);
+		Do("touch 1100 360", "seconds 0.5");
+		float right = Car.forward.x;
+		Do("touch 180 360", "seconds 1");
+		Assert.True(right > 0.3f && Car.forward.x < right - 0.4f);
+		Do("release");
+		float fov = Camera.main.fov;
+		Put(Checkpoint(0), 18f);
+		BoostManager.setBoostValue(0.1f);
+		Do("touch 100 360 1200 360", "seconds 0.3");
+		float boosted = Speed;
+		Assert.True(boosted > 24f && Camera.main.fov > fov + 5f);
+		Do("seconds 0.4");
+		Assert.True(BoostManager.getBoostValue() == 0f && Speed < boosted);
+		Do("release");
+		Put(Checkpoint(0));
+		Do("touch 640 100", "press _btnReverseCar", "seconds 1");
+		Assert.True(Vector3.Dot(Car.rigidbody.velocity, Car.forward) < -2f);
+		Do("release");
+		Put(Checkpoint(0).position, Quaternion.Euler(0f, 0f, 180f));
+		Do("seconds 2.5");
+		Assert.True(Car.up.y > 0.99f);
+		Put(Checkpoint(0));
+		Car.position += Vector3.up * 2f;
+		Car.rigidbody.velocity = Vector3.zero;
+		Do("seconds 4.8");
+		Assert.Equal(3f, Car.position.y);
+		Do("seconds 0.4");
+		Assert.True((Car.position - Live<WaypointsFromAnim>().GetNearestPoint(Car.position)).magnitude < 0.01f);
+	}
+
 	// Job 12: a skipped checkpoint warns, facing backwards shows the wrong-way sign, straying too far or taking a checkpoint out
 	// of order puts the buggy back at the current checkpoint.
 	[Fact]
@@ -121,7 +164,7 @@ public class TrackTests : HostTest
 		Drive(2f);
 		Put(Checkpoint(1).position + Checkpoint(1).forward * 10f, Checkpoint(1).rotation, 10f);
 		Do("frames 2");
-		Assert.True(Shown("_warningWidget"));
+		Assert.True(Shown("_warningWidget") && Sound("_checkPointFailed").isPlaying);
 		Put(Checkpoint(2));
 		Assert.True((Car.position - Checkpoint(0).position).magnitude < 1f);
 		Assert.False(Shown("_sensWidget"));

@@ -40,7 +40,6 @@ namespace UnityEngine
 
 	public class AnimationClip : Object
 	{
-		public WrapMode wrapMode;
 		internal readonly List<(string path, string property, AnimationCurve curve)> _curves = new List<(string, string, AnimationCurve)>();
 		internal readonly List<AnimationEvent> _events = new List<AnimationEvent>();
 
@@ -73,12 +72,11 @@ namespace UnityEngine
 	public class AnimationState
 	{
 		public AnimationClip clip;
-		public string name;
 		public float speed = 1f, time;
 		public WrapMode wrapMode;
 		internal bool _playing, _held, _fresh;
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } }
 	}
 
 	public class Animation : Behaviour
@@ -90,7 +88,6 @@ namespace UnityEngine
 		// Setting it sets every state's mode, as the engine does.
 		public WrapMode wrapMode
 		{
-			get { return _wrapMode; }
 			set { _wrapMode = value; foreach (AnimationState s in _states.Values) s.wrapMode = value; }
 		}
 
@@ -99,12 +96,10 @@ namespace UnityEngine
 			get
 			{
 				if (!_states.TryGetValue(name, out AnimationState s) && clip != null && clip.name == name)
-					_states[name] = s = new AnimationState { clip = clip, name = name, wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : _wrapMode };
+					_states[name] = s = new AnimationState { clip = clip, wrapMode = _wrapMode };
 				return s;
 			}
 		}
-
-		public bool isPlaying { get { return _states.Values.Any(s => s._playing); } }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 
@@ -148,7 +143,7 @@ namespace UnityEngine
 				t.localPosition = p;
 			}
 			foreach (AnimationEvent e in s.clip._events.ToList())
-				if ((e.time > prev || (fresh && e.time == prev)) && e.time <= s.time) EngineHost.Message(gameObject, e.functionName, null);
+				if ((e.time > prev || (fresh && e.time == prev)) && e.time <= s.time) EngineHost.Send(gameObject, e.functionName, null);
 			if (!end || !s._playing) return;
 			WrapMode m = s.wrapMode == WrapMode.Default ? WrapMode.Once : s.wrapMode;
 			if (m == WrapMode.ClampForever) { s.time = 0f; s._held = true; }

@@ -31,13 +31,12 @@ namespace UnityEngine
 	// The simulated clock: frames of EngineHost.FrameLength.
 	public sealed class Time
 	{
-		internal static double _time, _real;
+		internal static double _real;
 		internal static int _frame;
 		internal static bool _fixed;
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float deltaTime { get { return _fixed ? fixedDeltaTime : EngineHost.FrameLength * timeScale; } }
-		public static float time { get { return (float)_time; } }
 		public static float realtimeSinceStartup { get { return (float)_real; } }
 	}
 
@@ -45,7 +44,7 @@ namespace UnityEngine
 	{
 		public static int width { get { return EngineHost.ScreenWidth; } }
 		public static int height { get { return EngineHost.ScreenHeight; } }
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static int sleepTimeout = SleepTimeout.SystemSetting;
 	}
 
 	public sealed class SleepTimeout

@@ -10,7 +10,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return _go; } }
 		public Transform transform { get { return _go._t; } }
-		public string tag { get { return _go.tag; } set { _go.tag = value; } }
 		public override string name { get { return _go.name; } set { _go.name = value; } }
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -21,7 +20,6 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component { return _go.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return _go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return _go.GetComponentsInChildren<T>(); }
-		public void SendMessage(string methodName, object value = null) { _go.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component

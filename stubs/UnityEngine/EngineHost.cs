@@ -69,7 +69,6 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			float dt = Time.deltaTime;
-			Time._time += dt;
 			Time._real += FrameLength;
 			Time._frame++;
 			_mouseDown = MouseHeld && !_mousePrev;
@@ -102,7 +101,7 @@ namespace UnityEngine
 			ScreenWidth = 1280; ScreenHeight = 720; FrameLength = 1f / 60f;
 			Touches = new List<Vector2>(); MouseHeld = false; MousePosition = Vector3.zero; Keys = new HashSet<KeyCode>();
 			Application._level = "";
-			Time._time = Time._real = 0; Time._frame = 0; Time._fixed = false; Time.timeScale = 1f;
+			Time._real = 0; Time._frame = 0; Time._fixed = false; Time.timeScale = 1f;
 			Screen.sleepTimeout = SleepTimeout.SystemSetting;
 			QualitySettings.names = new string[0]; QualitySettings._level = 0;
 			Random._r = new System.Random(1);
@@ -121,9 +120,7 @@ namespace UnityEngine
 			return r;
 		}
 
-		// Like SendMessage, silent without receiver, to disabled scripts too.
-		internal static void Message(GameObject go, string method, object arg) { Send(go, method, arg); }
-
+		// Like SendMessage, silent without receiver, to disabled scripts too; true when one had the method.
 		internal static bool Send(GameObject go, string method, object arg)
 		{
 			bool any = false;

@@ -9,8 +9,8 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Console.Out.WriteLine(message); }
 		public static void LogError(object message) { Console.Out.WriteLine(message); }
 		// Nothing is drawn.
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 	}
 
 	// Seeded, so runs repeat.
@@ -31,8 +31,7 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		int _mask;
-		public int value { get { return _mask; } set { _mask = value; } }
-		public static implicit operator int(LayerMask mask) { return mask._mask; }
+		public int value { get { return _mask; } }
 		public static implicit operator LayerMask(int mask) { return new LayerMask { _mask = mask }; }
 	}
 

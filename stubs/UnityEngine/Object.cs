@@ -16,7 +16,6 @@ namespace UnityEngine
 		static bool Dead(Object o) { return o is null || o._destroyed; }
 		public static bool operator ==(Object a, Object b) { bool x = Dead(a), y = Dead(b); return x || y ? x && y : ReferenceEquals(a, b); }
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return !Dead(o); }
 
 		public static Object Instantiate(Object original) { return EngineHost.Clone(original, false, default, default); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return EngineHost.Clone(original, true, position, rotation); }

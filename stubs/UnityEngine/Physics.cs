@@ -6,18 +6,17 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+	public enum ForceMode { Force = 0 }
 
 	public struct RaycastHit
 	{
 		public Vector3 point, normal;
 		public float distance;
-		public Collider collider;
 	}
 
 	public struct ContactPoint
 	{
-		public Vector3 point, normal;
+		public Vector3 normal;
 	}
 
 	public class Collision
@@ -26,7 +25,7 @@ namespace UnityEngine
 		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts;
 
-		// Seen from self: the other collider, one contact at the centre of the overlap, normal towards self.
+		// Seen from self: the other collider, one contact whose normal, across the overlap's thinnest axis, points towards self.
 		internal Collision(Collider self, Collider other)
 		{
 			collider = other;
@@ -37,7 +36,7 @@ namespace UnityEngine
 			int axis = 0;
 			for (int i = 1; i < 3; i++) if (hi[i] - lo[i] < hi[axis] - lo[axis]) axis = i;
 			n[axis] = a.center[axis] >= b.center[axis] ? 1f : -1f;
-			contacts = new[] { new ContactPoint { point = (lo + hi) * 0.5f, normal = n } };
+			contacts = new[] { new ContactPoint { normal = n } };
 		}
 	}
 
@@ -53,7 +52,7 @@ namespace UnityEngine
 			public int GetHashCode((Collider, Collider) p) { return RuntimeHelpers.GetHashCode(p.Item1) * 31 + RuntimeHelpers.GetHashCode(p.Item2); }
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = -5)
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			return Cast(new Ray(origin, direction), distance, layerMask, null, false, out hitInfo);
 		}
@@ -67,7 +66,7 @@ namespace UnityEngine
 			{
 				if (!c.enabled || c is WheelCollider || (mask & (1 << c.gameObject.layer)) == 0 || (keep != null && !keep(c))) continue;
 				if (!Slab(c.bounds, ray, inside, out float t, out Vector3 n) || t > distance || (found && t >= hit.distance)) continue;
-				hit = new RaycastHit { point = ray.GetPoint(t), normal = n, distance = t, collider = c };
+				hit = new RaycastHit { point = ray.GetPoint(t), normal = n, distance = t };
 				found = true;
 			}
 			return found;
@@ -150,9 +149,9 @@ namespace UnityEngine
 			if (self == null || other == null) return;
 			string method = (trigger ? "OnTrigger" : "OnCollision") + phase;
 			object arg = trigger ? other : new Collision(self, other);
-			EngineHost.Message(self.gameObject, method, arg);
+			EngineHost.Send(self.gameObject, method, arg);
 			Rigidbody rb = self.attachedRigidbody;
-			if (rb != null && rb.gameObject != self.gameObject) EngineHost.Message(rb.gameObject, method, arg);
+			if (rb != null && rb.gameObject != self.gameObject) EngineHost.Send(rb.gameObject, method, arg);
 		}
 
 		internal static void Reset()
@@ -168,16 +167,7 @@ namespace UnityEngine
 		public float mass = 1f, sleepVelocity = 0.14f, sleepAngularVelocity = 0.14f;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			switch (mode)
-			{
-				case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-				case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-				case ForceMode.Impulse: velocity += force / mass; break;
-				default: velocity += force; break;
-			}
-		}
+		public void AddForce(Vector3 force, ForceMode mode) { velocity += force / mass * Time.fixedDeltaTime; }
 	}
 
 	public class Collider : Component
@@ -216,8 +206,8 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center, size = Vector3.one;
-		internal override Bounds LocalBox { get { return new Bounds(center, size); } }
+		public Vector3 size = Vector3.one;
+		internal override Bounds LocalBox { get { return new Bounds(Vector3.zero, size); } }
 	}
 
 	public class MeshCollider : Collider
@@ -238,7 +228,6 @@ namespace UnityEngine
 
 	public class WheelCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 		public WheelFrictionCurve forwardFriction = new WheelFrictionCurve { stiffness = 1f }, sidewaysFriction = new WheelFrictionCurve { stiffness = 1f };
 
@@ -250,7 +239,7 @@ namespace UnityEngine
 			hit = new WheelHit();
 			Transform t = transform;
 			Rigidbody own = attachedRigidbody;
-			if (!enabled || !Physics.Cast(new Ray(t.TransformPoint(center), t.rotation * Vector3.down), radius, -1, c => !c.isTrigger && (own == null || c.attachedRigidbody != own), true, out RaycastHit rh))
+			if (!enabled || !Physics.Cast(new Ray(t.position, t.rotation * Vector3.down), radius, -1, c => !c.isTrigger && (own == null || c.attachedRigidbody != own), true, out RaycastHit rh))
 				return false;
 			hit = new WheelHit { point = rh.point, normal = rh.normal };
 			return true;

@@ -5,8 +5,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum CameraClearFlags { Skybox = 1, Depth = 3 }
+	public enum FilterMode { Bilinear = 1, Trilinear }
 
 	public class Texture : Object
 	{
@@ -86,7 +86,7 @@ namespace UnityEngine
 		Mesh _mesh;
 		[NonSerialized] bool _own;
 
-		public Mesh sharedMesh { get { return _mesh; } set { _mesh = value; _own = false; } }
+		public Mesh sharedMesh { get { return _mesh; } }
 
 		// The first read gives this filter its own copy of the shared mesh (a new mesh when there is none).
 		public Mesh mesh
@@ -134,7 +134,6 @@ namespace UnityEngine
 		public int cullingMask = -1;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0.02f);
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
 		// The first enabled camera tagged MainCamera on an active object.
 		public static Camera main { get { return EngineHost.Live<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera"); } }
@@ -143,7 +142,7 @@ namespace UnityEngine
 
 		public Rect pixelRect
 		{
-			get { float w = Screen.width, h = Screen.height; return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h); }
+			get { return new Rect(0f, 0f, Screen.width, Screen.height); }
 		}
 
 		// Screen pixels and a distance z in front of the camera to a world point.

@@ -16,7 +16,7 @@ namespace UnityEngine
 		internal Transform() { }
 
 		public Vector3 localPosition { get { return _lp; } set { _lp = value; } }
-		public Quaternion localRotation { get { return _lr; } set { _lr = Norm(value); } }
+		public Quaternion localRotation { get { return _lr; } set { _lr = Quaternion.Normalize(value); } }
 		public Vector3 localScale { get { return _ls; } set { _ls = value; } }
 
 		public Vector3 position
@@ -28,7 +28,7 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get { return _parent is null ? _lr : _parent.rotation * _lr; }
-			set { _lr = Norm(_parent is null ? value : Quaternion.Inverse(_parent.rotation) * value); }
+			set { _lr = Quaternion.Normalize(_parent is null ? value : Quaternion.Inverse(_parent.rotation) * value); }
 		}
 
 		// Without the skew a rotated parent gives.
@@ -93,7 +93,7 @@ namespace UnityEngine
 			if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, Vector3.up);
 		}
 
-		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
+		public void Rotate(Vector3 eulerAngles, Space relativeTo)
 		{
 			Quaternion e = Quaternion.Euler(eulerAngles);
 			if (relativeTo == Space.Self) localRotation = _lr * e;
@@ -102,17 +102,11 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 axis, float angle) { localRotation = _lr * Quaternion.AngleAxis(angle, axis); }
 
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
+		public void Translate(Vector3 translation, Space relativeTo)
 		{
 			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 		}
 
 		static Vector3 Div(Vector3 a, Vector3 b) { return new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z); }
-
-		static Quaternion Norm(Quaternion q)
-		{
-			float m = Mathf.Sqrt(Quaternion.Dot(q, q));
-			return m < 1e-6f ? Quaternion.identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-		}
 	}
 }

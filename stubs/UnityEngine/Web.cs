@@ -33,7 +33,6 @@ namespace UnityEngine
 
 		public bool isDone { get; private set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public byte[] bytes { get { return _bytes; } }
 		public string text { get { return _bytes == null ? "" : Encoding.UTF8.GetString(_bytes).TrimStart('\uFEFF'); } }
 		public string error { get { return _error; } }
 		public AssetBundle assetBundle { get { return isDone && _error == null ? _bundle ??= new AssetBundle() : null; } }
