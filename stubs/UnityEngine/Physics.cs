@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -44,13 +43,7 @@ namespace UnityEngine
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		// Pairs overlapping at the last step; the value tells whether they met as triggers.
-		static readonly Dictionary<(Collider, Collider), bool> _contacts = new Dictionary<(Collider, Collider), bool>(new PairComparer());
-
-		sealed class PairComparer : IEqualityComparer<(Collider, Collider)>
-		{
-			public bool Equals((Collider, Collider) p, (Collider, Collider) q) { return ReferenceEquals(p.Item1, q.Item1) && ReferenceEquals(p.Item2, q.Item2); }
-			public int GetHashCode((Collider, Collider) p) { return RuntimeHelpers.GetHashCode(p.Item1) * 31 + RuntimeHelpers.GetHashCode(p.Item2); }
-		}
+		static readonly Dictionary<(Collider, Collider), bool> _contacts = new Dictionary<(Collider, Collider), bool>();
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
@@ -111,7 +104,7 @@ namespace UnityEngine
 				if (w > 0f) tr.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, rb.angularVelocity) * tr.rotation;
 			}
 			List<Collider> cols = EngineHost.Live<Collider>().Where(c => c.enabled && !(c is WheelCollider)).ToList();
-			var seen = new HashSet<(Collider, Collider)>(new PairComparer());
+			var seen = new HashSet<(Collider, Collider)>();
 			foreach (Collider a in cols)
 			{
 				Rigidbody ra = a.attachedRigidbody;
