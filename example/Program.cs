@@ -16,7 +16,6 @@ public static class Host
 	public static int Main(string[] args)
 	{
 		string first = "1_intro";
-		EngineHost.DataPath = Path.Combine(AppContext.BaseDirectory, "Data");
 		for (int i = 0; i < args.Length; i++)
 			switch (args[i])
 			{

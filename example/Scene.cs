@@ -54,9 +54,9 @@ public static class Scene
 	}
 
 	// The enabled main camera of a level.
-	public static GameObject Camera(Transform parent = null)
+	public static GameObject Camera()
 	{
-		GameObject go = Obj("Main Camera", parent, typeof(Camera), typeof(AudioListener));
+		GameObject go = Obj("Main Camera", null, typeof(Camera), typeof(AudioListener));
 		go.tag = "MainCamera";
 		return go;
 	}

@@ -87,7 +87,8 @@ public static class TrackLevel
 			root.AddComponent<CrashController>();
 			Scene.Obj("targetCam", root.transform).transform.localPosition = Vector3.up;
 			Scene.Obj("BlobShadow", root.transform, typeof(BlobShadowController));
-			// Far below the play area, as BuggyFactory2 keeps its ghost holder: a copy made without a pose starts there.
+			// Far below the play area, as BuggyFactory2 keeps its ghost holder: a copy made without a pose (GetGhost, in a fixed
+			// step) starts there and touches nothing before its Start runs (physics messages reach it before, as in Unity).
 			root.transform.position = Vector3.up * -1000f;
 			return root;
 		});
@@ -109,7 +110,7 @@ public static class TrackLevel
 		data._startingPoint = start.transform;
 		Scene.Add<BuggySetup>(Scene.Obj("BuggySetup"), "_data", data);
 
-		// One checkpoint mid-way along each side, off the path's sample points.
+		// One checkpoint on each side (checkpoint 0 a little past the start, the others mid-way), off the path's sample points.
 		GameObject manager = Scene.Obj("CheckPointManager");
 		manager.tag = "CheckPoint";
 		float[] f = { 23.3f / (2f * b), (a + 0.7f) / (2f * a), (b - 0.7f) / (2f * b), (a + 0.7f) / (2f * a) };

@@ -66,8 +66,6 @@ public class Car : MonoBehaviour
 		_trs = transform;
 		_startPosition = _trs.position;
 		_startRotation = _trs.rotation;
-		if(sound == null)
-			sound = GetComponent<SoundController>();
 		_skidmarks = FindObjectOfType(typeof(Skidmarks)) as Skidmarks;
 		
 		_defaultForward = new WheelFrictionCurve[_wheels.Length];

@@ -28,8 +28,7 @@ public class FadeScreen : MonoBehaviour
 		// At most one full fade per _duration: the target, kept within this frame's step.
 		float step = Time.deltaTime / _duration;
 		_alpha = Mathf.Clamp(_alphaTarget, _alpha - step, _alpha + step);
-		if (_renderer != null)
-			_renderer.material.color = new Color(_color.r, _color.g, _color.b, _alpha);
+		_renderer.material.color = new Color(_color.r, _color.g, _color.b, _alpha);
 	}
 	#endregion
 	

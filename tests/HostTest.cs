@@ -22,7 +22,7 @@ public abstract class HostTest : IDisposable
 		Console.SetOut(Output);
 	}
 
-	public void Dispose() { Console.SetOut(_console); }
+	public virtual void Dispose() { Console.SetOut(_console); }
 
 	// What a player types in the host (level NAME, click FIELD, mouse down X Y, frames N...).
 	protected static void Do(params string[] commands) { foreach (string c in commands) Host.Command(c); }

@@ -7,11 +7,11 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
-public class WebTests : HostTest, IDisposable
+public class WebTests : HostTest
 {
 	GameServer _server;
 
-	public new void Dispose() { _server?.Stop(); base.Dispose(); }
+	public override void Dispose() { _server?.Stop(); base.Dispose(); }
 
 	// The stand-in (it logs each request to the same output) and the web player's page; the editor plays the web build.
 	void Serve(string query, bool editor = false, string boosts = "0", Dictionary<string, string> errors = null)

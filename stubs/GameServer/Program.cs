@@ -92,10 +92,8 @@ public class GameServer
 		{
 			case "init":
 				if (Empty(f["key"])) err = "ERR98";
-				answer.Add(new XElement("path", err == string.Empty ? self : string.Empty));
 				break;
-			case "failed":
-				if (service == "init") answer.Add(new XElement("path", string.Empty));   // the client reads path even after an error
+			case "failed":   // the --error code stands
 				break;
 			case "login":
 				if (Empty(f["email"]) || Empty(f["password"])) err = "ERR06";
@@ -123,6 +121,7 @@ public class GameServer
 				err = "ERR98";
 				break;
 		}
+		if (service == "init") answer.Add(new XElement("path", err == string.Empty ? self : string.Empty));   // the client reads path even after an error
 		answer.AddFirst(new XElement("mess_err", err));
 		return answer;
 	}

@@ -120,7 +120,7 @@ namespace UnityEngine
 
 		internal static void StepAll(float dt)
 		{
-			foreach (Animation a in EngineHost.Live<Animation>().ToList())
+			foreach (Animation a in EngineHost.Live<Animation>())
 				if (a.enabled)
 					foreach (AnimationState s in a._states.Values.Where(s => s._playing && !s._held).ToList()) a.Step(s, dt);
 		}

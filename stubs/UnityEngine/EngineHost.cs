@@ -22,7 +22,6 @@ namespace UnityEngine
 		public static Vector3 MousePosition;
 		public static HashSet<KeyCode> Keys = new HashSet<KeyCode>();
 
-		const double FixedStep = 0.02f;
 		static string DefaultDataPath { get { return Path.Combine(AppContext.BaseDirectory, "Data"); } }
 		static readonly Dictionary<string, Action> _levels = new Dictionary<string, Action>();
 		internal static readonly List<Object> _all = new List<Object>();
@@ -76,10 +75,10 @@ namespace UnityEngine
 			_mousePrev = MouseHeld;
 			WWW.Pump();
 			for (int i = 0; i < _scripts.Count; i++) Begin(_scripts[i]);
-			for (_fixedAcc += dt; _fixedAcc + 1e-7 >= FixedStep; _fixedAcc -= FixedStep)
+			for (_fixedAcc += dt; _fixedAcc + 1e-7 >= Time.fixedDeltaTime; _fixedAcc -= Time.fixedDeltaTime)
 			{
 				Time._fixed = true;
-				try { Run(0); Physics.Step((float)FixedStep); }
+				try { Run(0); Physics.Step(Time.fixedDeltaTime); }
 				finally { Time._fixed = false; }
 			}
 			Run(1);

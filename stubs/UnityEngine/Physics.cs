@@ -96,7 +96,7 @@ namespace UnityEngine
 
 		internal static void Step(float dt)
 		{
-			foreach (Rigidbody rb in EngineHost.Live<Rigidbody>().ToList())
+			foreach (Rigidbody rb in EngineHost.Live<Rigidbody>())
 			{
 				Transform tr = rb.transform;
 				tr.position += rb.velocity * dt;
