@@ -7,7 +7,8 @@ using UnityEngine;
 /// <summary>
 /// The game's web service client. One instance kept across level loads, as WebSceneLoader does.
 /// Each request is a form posted to the dispatch address with its service name; each XML answer
-/// becomes a dictionary (element name to its text) passed once to receivedHandler.
+/// becomes a dictionary (element name to its text) passed once to receivedHandler; a failed request
+/// passes its error as mess_err.
 /// </summary>
 public class Server : MonoBehaviour
 {
@@ -66,13 +67,16 @@ public class Server : MonoBehaviour
 	{
 		yield return www;
 		
+		Dictionary<string, string> data = new Dictionary<string, string>();
 		if(www.error != null)
 		{
 			Debug.LogError("Server - " + service + ": " + www.error);
+			data["mess_err"] = www.error;
+			if(receivedHandler != null)
+				receivedHandler(data);
 			yield break;
 		}
 		
-		Dictionary<string, string> data = new Dictionary<string, string>();
 		XmlDocument doc = new XmlDocument();
 		doc.LoadXml(www.text);
 		foreach(XmlNode node in doc.DocumentElement.ChildNodes)

@@ -28,6 +28,20 @@ public class WebTests : HostTest
 
 	static string Position() { return Live<GuiTimeTrial>()._tourWidget.GetGameObject().GetComponentsInChildren<UILabel>().First(l => l.name == "12").text; }
 
+	// Three laps: the buggy put on each checkpoint in turn, the crossing reaching it through the physics step.
+	static void ThreeLaps()
+	{
+		CheckPoint[] checkpoints = Live<CheckPointManager>()._listCheckPoint;
+		for (int i = 0; i <= 12; i++)
+		{
+			Transform buggy = BuggyFactory2.GetBuggy().transform;
+			buggy.position = checkpoints[i % 4].transform.position;
+			buggy.rotation = checkpoints[i % 4].transform.rotation;
+			Do("seconds 0.3");
+		}
+		Do("seconds 2");
+	}
+
 	// Job 8: init, buggy settings (in the editor, a login first), the bar following the bundle download, then the track.
 	[Theory, InlineData(false), InlineData(true)]
 	public void WebStartSetsTheBuggyThenLoadsTheTrack(bool editor)
@@ -58,6 +72,24 @@ public class WebTests : HostTest
 		Assert.Contains("webservice error: " + code + "\n" + message + "\nOpenURL http", Output.ToString().Replace("\r", ""));
 	}
 
+	// Jobs 8 and 15: a request that cannot reach the server is answered with its error: the race still ends with the
+	// results, and the web start opens the error page.
+	[Fact]
+	public void ServerGoneStillEndsTheRaceAndOpensTheErrorPage()
+	{
+		Serve("url_init=INIT&buggy=1&track=1");
+		Do("level web");
+		Until(() => Application.loadedLevelName == "desert");
+		Do("seconds 7");
+		_server.Stop();
+		ThreeLaps();
+		Assert.Contains("Server - fin_partie: ", Output.ToString());
+		Assert.True(Live<GuiTimeTrial>()._chronoEndWidget.GetGameObject().active);
+		Do("level web", "seconds 1");
+		string log = Output.ToString();
+		Assert.Contains("OpenURL http", log.Substring(log.IndexOf("Server - init: ")));
+	}
+
 	// Job 15: game start at each countdown (boosts and the best ghost from the answer), game end with time and ghost, or without when left.
 	[Fact]
 	public void RaceReportsStartAndEndToTheServer()
@@ -70,16 +102,7 @@ public class WebTests : HostTest
 		Assert.Equal(1f, BoostManager.getBoostValue());
 		Assert.Equal("1/1", Position());
 
-		// Three laps: the buggy put on each checkpoint in turn, the crossing reaching it through the physics step.
-		CheckPoint[] checkpoints = Live<CheckPointManager>()._listCheckPoint;
-		for (int i = 0; i <= 12; i++)
-		{
-			Transform buggy = BuggyFactory2.GetBuggy().transform;
-			buggy.position = checkpoints[i % 4].transform.position;
-			buggy.rotation = checkpoints[i % 4].transform.rotation;
-			Do("seconds 0.3");
-		}
-		Do("seconds 2");
+		ThreeLaps();
 		Assert.Matches(@"service=fin_partie key=\S+ id_partie=1 temps=[\d.,]+ ghost=<\?xml", Output.ToString());
 
 		Do("click _btnRetry", "seconds 4");
