@@ -16,6 +16,8 @@ public class AnchorToSpline : MonoBehaviour
 	
 	private void Update ()
 	{
+		if(_buggy == null)
+			_buggy = BuggyFactory2.GetBuggy().GetComponent<Buggy>();
 		if(_waypoint != null && _waypoint.Accessible())
 		{
 			transform.position = _waypoint.GetNearestPoint(_buggy.transform.position);

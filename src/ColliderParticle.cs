@@ -81,7 +81,7 @@ public class ColliderParticle : MonoBehaviour
                 _particle.transform.position = _buggyTarget.transform.position +
                     _buggyTarget.transform.TransformDirection(_offset);
                 _particle.transform.rotation = _buggyTarget.transform.rotation;
-                if(!_particle.active)
+                if(!_ps.isPlaying)
                 {
                     _ps.Play();
                 }

@@ -254,8 +254,9 @@ public class TrackTests : HostTest
 		Assert.True((Car.position - Checkpoint(0).position).magnitude < 0.1f);
 	}
 
-	// Job 17: dust behind the moving buggy, particles on the ramp and in the mud, the crash sound at its strength, skid marks
-	// while sliding, the blob shadow, UV scale and scroll, spinning and followed objects, the front camera on the path, the quad.
+	// Job 17: dust behind the moving buggy, particles on the ramp (a contact begun slow too) and in the mud, the crash sound
+	// at its strength, skid marks while sliding, the blob shadow, UV scale and scroll, spinning and followed objects, the front
+	// camera on the path (the new buggy's after Retry), the quad.
 	[Fact]
 	public void EffectsFollowTheBuggy()
 	{
@@ -270,6 +271,10 @@ public class TrackTests : HostTest
 		Assert.True(Named<ParticleSystem>("Sparks(Clone)").isPlaying);
 		Put(Live<TriggerSlowDownRigidBody>().transform, 15f);
 		Assert.True(Named<ParticleSystem>("Splash(Clone)").isPlaying);
+		Put(ramp.position - ramp.forward * 2f, ramp.rotation, 1f);
+		Car.rigidbody.velocity = Car.forward * 15f;
+		Do("frames 2");
+		Assert.True(Named<ParticleSystem>("Sparks(Clone)").isPlaying);
 		Put(Checkpoint(0).position, Checkpoint(0).rotation, 0f);
 		Car.rigidbody.velocity = Car.right * 10f;
 		Do("frames 3");
@@ -282,6 +287,8 @@ public class TrackTests : HostTest
 		Assert.Equal(Live<WaypointsFromAnim>().GetNearestPoint(Car.position), anchor);
 		Assert.Equal(anchor, Live<BuggyCameraFront>().transform.position);
 		Assert.Equal(4, Live<MshQuad>().GetComponent<MeshFilter>().mesh.vertices.Length);
+		Do("click _btnPause", "frames 1", "click _btnRetry", "seconds 8");
+		Assert.Equal(Live<WaypointsFromAnim>().GetNearestPoint(Car.position), Live<BuggyCameraFront>().transform.position);
 	}
 
 	// Job 18: the reticle follows the buggy on the map; MinimapActivator keeps its view hidden, as its _isNeeded says.
