@@ -75,6 +75,7 @@ public static class MenuLevels
 
 	static void Race()
 	{
+		Scene.ButtonPrefab("Jungle", true).GetComponentInChildren<UICheckbox>().isChecked = true;
 		GuiRace gui = Gui<GuiRace>("Desert", "Jungle", "City", "OK", "Back");
 		Banner(gui);
 		Scene.Add<InterfaceRace>(gui.gameObject, "_gui", gui);

@@ -95,30 +95,34 @@ public class MenuTests : HostTest
 		Assert.Equal("BUGGY2 111", Kept());
 	}
 
-	// A swipe, however many frames it lasts, gives one step: left to the next, right to the previous.
+	// A swipe, however many frames it lasts, gives one step: left to the next, right to the previous; the first touch swipes as the mouse.
 	[Theory]
 	[InlineData("2_buggy", -200, "buggy2 000")]
 	[InlineData("2_buggy", 200, "buggy3 000")]
 	[InlineData("2bis_accessoire", -200, "buggy1 100")]
 	[InlineData("2bis_accessoire", 200, "buggy1 111")]
-	public void SwipeGivesOneStep(string level, int dx, string shown)
+	[InlineData("2_buggy", -200, "buggy2 000", true)]
+	public void SwipeGivesOneStep(string level, int dx, string shown, bool touches = false)
 	{
 		Do("level " + level);
-		Swipe(dx);
+		if (touches) Do("touch 640 360", "frames 1", "touch " + (640 + dx / 2) + " 360", "frames 1", "touch " + (640 + dx) + " 360", "frames 1", "release", "seconds 1");
+		else Swipe(dx);
 		Assert.Equal(shown, Shown());
 	}
 
-	// Job 5: a track button keeps its track and leaves only its own checkbox checked.
+	// Job 5: the screen opens with Jungle checked; a track button keeps its track and leaves only its own checkbox checked.
 	[Fact]
 	public void TrackChoiceChecksOneTrack()
 	{
+		Func<string[]> ticked = () => new[] { "Desert", "Jungle", "City" }.Where(b => Widget<WidgetButton>("_button" + b).checkbox.isChecked).ToArray();
 		Do("level 3_race", "frames 1");
+		Assert.Equal(new[] { "Jungle" }, ticked());
 		foreach (GuiRace.RACE track in new[] { GuiRace.RACE.DESERT, GuiRace.RACE.CITY, GuiRace.RACE.JUNGLE })
 		{
 			string name = track.ToString().Substring(0, 1) + track.ToString().Substring(1).ToLower();
 			Do("click _button" + name);
 			Assert.Equal(track, GameManager.Track);
-			Assert.Equal(new[] { name }, new[] { "Desert", "Jungle", "City" }.Where(b => Widget<WidgetButton>("_button" + b).checkbox.isChecked));
+			Assert.Equal(new[] { name }, ticked());
 		}
 	}
 

@@ -70,9 +70,12 @@ namespace UnityEngine
 			float dt = Time.deltaTime;
 			Time._real += FrameLength;
 			Time._frame++;
-			_mouseDown = MouseHeld && !_mousePrev;
-			_mouseUp = !MouseHeld && _mousePrev;
-			_mousePrev = MouseHeld;
+			// As on a device, the first touch is mouse button 0, held at its position.
+			bool held = MouseHeld || Touches.Count > 0;
+			if (Touches.Count > 0) MousePosition = new Vector3(Touches[0].x, Touches[0].y, 0f);
+			_mouseDown = held && !_mousePrev;
+			_mouseUp = !held && _mousePrev;
+			_mousePrev = held;
 			WWW.Pump();
 			for (int i = 0; i < _scripts.Count; i++) Begin(_scripts[i]);
 			for (_fixedAcc += dt; _fixedAcc + 1e-7 >= Time.fixedDeltaTime; _fixedAcc -= Time.fixedDeltaTime)
