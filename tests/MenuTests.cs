@@ -146,14 +146,18 @@ public class MenuTests : HostTest
 		Assert.True(rises > 1);
 	}
 
-	// Job 22: PlatformSettings picks one of the project's quality levels.
-	[Fact]
-	public void PlatformSettingsPicksTheQualityLevel()
+	// Job 22: PlatformSettings picks mobile on the default dual-core 1 GB device, mobileLow on a single-core 256 MB one, and sets the textures for it.
+	[Theory]
+	[InlineData(false, "mobile", 0.5f)]
+	[InlineData(true, "mobileLow", 1f)]
+	public void PlatformSettingsPicksTheQualityLevel(bool lowEnd, string name, float mipMapBias)
 	{
+		if (lowEnd) { EngineHost.ProcessorCount = 1; EngineHost.GraphicsMemorySize = 256; }
+		Texture texture = new Texture { filterMode = FilterMode.Trilinear };
 		Do("level 1_intro");
-		string name = Live<PlatformSettings>().QualityName;
-		Assert.Contains(name, new[] { "mobileLow", "mobile" });
+		Assert.Equal(name, Live<PlatformSettings>().QualityName);
 		Assert.Equal(Array.IndexOf(QualitySettings.names, name), QualitySettings.GetQualityLevel());
+		Assert.Equal((0, FilterMode.Bilinear, mipMapBias), (texture.anisoLevel, texture.filterMode, texture.mipMapBias));
 	}
 
 	// Job 22: setupProjectDirectory makes its folders under dataPath; uv2Manager saves a mesh's second UVs and loads them back.

@@ -52,11 +52,11 @@ namespace UnityEngine
 		public const int NeverSleep = -1, SystemSetting = -2;
 	}
 
-	// A dual-core device with 1 GB of graphics memory.
+	// The host's device (a dual-core device with 1 GB of graphics memory unless it says otherwise).
 	public sealed class SystemInfo
 	{
-		public static int processorCount { get { return 2; } }
-		public static int graphicsMemorySize { get { return 1024; } }
+		public static int processorCount { get { return EngineHost.ProcessorCount; } }
+		public static int graphicsMemorySize { get { return EngineHost.GraphicsMemorySize; } }
 	}
 
 	public sealed class QualitySettings

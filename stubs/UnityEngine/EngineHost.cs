@@ -11,11 +11,12 @@ namespace UnityEngine
 {
 	public static class EngineHost
 	{
-		// Settings read by Application, Screen and Time, and the input the host holds.
+		// Settings read by Application, Screen, SystemInfo and Time, and the input the host holds.
 		public static bool IsEditor, IsWebPlayer;
 		public static string SrcValue = "";
 		public static string DataPath = DefaultDataPath;
 		public static int ScreenWidth = 1280, ScreenHeight = 720;
+		public static int ProcessorCount = 2, GraphicsMemorySize = 1024;
 		public static float FrameLength = 1f / 60f;
 		public static List<Vector2> Touches = new List<Vector2>();
 		public static bool MouseHeld;
@@ -100,7 +101,7 @@ namespace UnityEngine
 			_building = _prefabMode = _dirty = _mousePrev = _mouseDown = _mouseUp = false;
 			_loadName = null; _loadOp = null; _fixedAcc = 0;
 			IsEditor = IsWebPlayer = false; SrcValue = ""; DataPath = DefaultDataPath;
-			ScreenWidth = 1280; ScreenHeight = 720; FrameLength = 1f / 60f;
+			ScreenWidth = 1280; ScreenHeight = 720; ProcessorCount = 2; GraphicsMemorySize = 1024; FrameLength = 1f / 60f;
 			Touches = new List<Vector2>(); MouseHeld = false; MousePosition = Vector3.zero; Keys = new HashSet<KeyCode>();
 			Application._level = "";
 			Time._real = 0; Time._frame = 0; Time._fixed = false; Time.timeScale = 1f;
