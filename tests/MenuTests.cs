@@ -95,30 +95,34 @@ public class MenuTests : HostTest
 		Assert.Equal("BUGGY2 111", Kept());
 	}
 
-	// A swipe, however many frames it lasts, gives one step: left to the next, right to the previous.
+	// A swipe, however many frames it lasts, gives one step: left to the next, right to the previous; the first touch swipes as the mouse.
 	[Theory]
 	[InlineData("2_buggy", -200, "buggy2 000")]
 	[InlineData("2_buggy", 200, "buggy3 000")]
 	[InlineData("2bis_accessoire", -200, "buggy1 100")]
 	[InlineData("2bis_accessoire", 200, "buggy1 111")]
-	public void SwipeGivesOneStep(string level, int dx, string shown)
+	[InlineData("2_buggy", -200, "buggy2 000", true)]
+	public void SwipeGivesOneStep(string level, int dx, string shown, bool touches = false)
 	{
 		Do("level " + level);
-		Swipe(dx);
+		if (touches) Do("touch 640 360", "frames 1", "touch " + (640 + dx / 2) + " 360", "frames 1", "touch " + (640 + dx) + " 360", "frames 1", "release", "seconds 1");
+		else Swipe(dx);
 		Assert.Equal(shown, Shown());
 	}
 
-	// Job 5: a track button keeps its track and leaves only its own checkbox checked.
+	// Job 5: the screen opens with Jungle checked; a track button keeps its track and leaves only its own checkbox checked.
 	[Fact]
 	public void TrackChoiceChecksOneTrack()
 	{
+		Func<string[]> ticked = () => new[] { "Desert", "Jungle", "City" }.Where(b => Widget<WidgetButton>("_button" + b).checkbox.isChecked).ToArray();
 		Do("level 3_race", "frames 1");
+		Assert.Equal(new[] { "Jungle" }, ticked());
 		foreach (GuiRace.RACE track in new[] { GuiRace.RACE.DESERT, GuiRace.RACE.CITY, GuiRace.RACE.JUNGLE })
 		{
 			string name = track.ToString().Substring(0, 1) + track.ToString().Substring(1).ToLower();
 			Do("click _button" + name);
 			Assert.Equal(track, GameManager.Track);
-			Assert.Equal(new[] { name }, new[] { "Desert", "Jungle", "City" }.Where(b => Widget<WidgetButton>("_button" + b).checkbox.isChecked));
+			Assert.Equal(new[] { name }, ticked());
 		}
 	}
 
@@ -142,14 +146,18 @@ public class MenuTests : HostTest
 		Assert.True(rises > 1);
 	}
 
-	// Job 22: PlatformSettings picks one of the project's quality levels.
-	[Fact]
-	public void PlatformSettingsPicksTheQualityLevel()
+	// Job 22: PlatformSettings picks mobile on the default dual-core 1 GB device, mobileLow on a single-core 256 MB one, and sets the textures for it.
+	[Theory]
+	[InlineData(false, "mobile", 0.5f)]
+	[InlineData(true, "mobileLow", 1f)]
+	public void PlatformSettingsPicksTheQualityLevel(bool lowEnd, string name, float mipMapBias)
 	{
+		if (lowEnd) { EngineHost.ProcessorCount = 1; EngineHost.GraphicsMemorySize = 256; }
+		Texture texture = new Texture { filterMode = FilterMode.Trilinear };
 		Do("level 1_intro");
-		string name = Live<PlatformSettings>().QualityName;
-		Assert.Contains(name, new[] { "mobileLow", "mobile" });
+		Assert.Equal(name, Live<PlatformSettings>().QualityName);
 		Assert.Equal(Array.IndexOf(QualitySettings.names, name), QualitySettings.GetQualityLevel());
+		Assert.Equal((0, FilterMode.Bilinear, mipMapBias), (texture.anisoLevel, texture.filterMode, texture.mipMapBias));
 	}
 
 	// Job 22: setupProjectDirectory makes its folders under dataPath; uv2Manager saves a mesh's second UVs and loads them back.
