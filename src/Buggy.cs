@@ -311,6 +311,10 @@ public class Buggy : MonoBehaviour
 		_trs.rotation = transf.rotation;
 		
 		BuggyStop();
+		// Driving restores these on leaving pause, so a buggy respawned from the pause screen
+		// starts from rest too.
+		_pauseVelocity = Vector3.zero;
+		_pauseAngularVelocity = Vector3.zero;
 	}
 	
 	public void Repositioning(Vector3 position, Vector3 vectorLook)

@@ -50,6 +50,7 @@ public class GhostPlayer : MonoBehaviour
 	
 	public void OnIdle() 
 	{
+		_startGhost = false;
 		ChangeStateTo( new FSMState(this.IdleEnter) );
 	}
 	

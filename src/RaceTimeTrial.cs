@@ -58,6 +58,13 @@ public class RaceTimeTrial : MonoBehaviour
 
     public MinimapActivator     _minimap;
     private GameObject          _ghostBuggy;
+    private WaypointsFromAnim   _waypoint;
+    /// <summary>
+    /// Laps of the server ghost, counted as its path position wraps past the start.
+    /// </summary>
+    private int                 _ghostTurn;
+    private float               _ghostPosition;
+    private float               _buggyPosition;
 
     public bool                 _showUI = true;
     public float                _countDownLength = 3.0f;
@@ -390,8 +397,27 @@ public class RaceTimeTrial : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Laps done plus the relative position along the path: 1 while the buggy is ahead of the
+    /// ghost, 2 while the ghost is ahead.
+    /// </summary>
     int CheckBuggysPosition()
     {
+        float buggy = _waypoint.GetRelativePosition(_waypoint.GetNearestPoint(_buggyGameObject.transform.position));
+        float ghost = _waypoint.GetRelativePosition(_waypoint.GetNearestPoint(_ghostBuggy.transform.position));
+        // Off the path (-1: outside a corner, or the ghost below the track until it starts), each
+        // keeps its last position.
+        if (buggy < 0.0f)
+            buggy = _buggyPosition;
+        if (ghost < 0.0f)
+            ghost = _ghostPosition;
+        if (ghost < _ghostPosition - 0.5f)
+            _ghostTurn++;
+        _buggyPosition = buggy;
+        _ghostPosition = ghost;
+
+        if (_countTurn + buggy < _ghostTurn + ghost)
+            return 2;
         return 1;
     }
 #endregion
@@ -416,6 +442,7 @@ public class RaceTimeTrial : MonoBehaviour
 
         _buggyGameObject        = BuggyFactory2.GetBuggy();
         _buggy                  = _buggyGameObject.GetComponent<Buggy>();
+        _waypoint               = GameObject.FindGameObjectWithTag("Waypoint").GetComponent<WaypointsFromAnim>();
 
         InitBuggy();
 
@@ -648,6 +675,9 @@ public class RaceTimeTrial : MonoBehaviour
 
         // Timing starts when racing starts, not at the countdown.
         _chrono = 0;
+        _ghostTurn = 0;
+        _ghostPosition = 0.0f;
+        _buggyPosition = 0.0f;
 
         _stateCurrent = new FSMState(RaceUpdate);
         _stateExit = new FSMState(RaceExit);

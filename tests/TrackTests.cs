@@ -347,4 +347,52 @@ public class TrackTests : HostTest
 		Assert.Equal(new[] { 1.5f, 1.2f, -1.3f, 0f, 0.123f, 0.5f }, new[] { loaded.t, loaded.b.px, loaded.b.py, loaded.b.pz, loaded.fl.rx, loaded.fl.rw });
 		Assert.Equal(2, GhostRecord.Load(xml)._frameList.Count);
 	}
+
+	// The server's answer to game start: a ghost driving the path at 20 m/s from the start, over a lap and a half.
+	static void ServerGhost()
+	{
+		WaypointsFromAnim path = Live<WaypointsFromAnim>();
+		GhostRecord record = new GhostRecord();
+		for (int i = 0; i < 200; i++)
+		{
+			GhostFrame frame = new GhostFrame();
+			frame.t = i * 0.1f;
+			frame.b._position = path.getPointAt((0.047f + i * 2f / 260f) % 1f);
+			record._frameList.Add(frame);
+		}
+		Dictionary<string, string> answer = new Dictionary<string, string> { { "mess_err", "" }, { "ghost", record.Save() } };
+		typeof(RaceTimeTrial).GetMethod("OnDebutPartieHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Live<RaceTimeTrial>(), new object[] { answer });
+	}
+
+	// Jobs 10 and 14: against a server ghost the position is 2/2 while it leads (its laps counted as it wraps past the start),
+	// 1/2 once the buggy passes it, even wide of a corner; Respawn from Pause starts from rest; after Retry the ghost waits
+	// until the race starts.
+	[Fact]
+	public void ServerGhostGivesThePositionAndWaitsForTheRace()
+	{
+		Do("level desert", "frames 2");
+		ServerGhost();
+		Do("seconds 6.4");
+		Assert.Equal("1/3 2/2", Text("_tourWidget"));
+		Put(Checkpoint(0));
+		Put(Checkpoint(1));
+		Assert.Equal("1/3 1/2", Text("_tourWidget"));
+		Put(new Vector3(30f, 1f, 45f), Quaternion.Euler(0f, 135f, 0f), 12f);
+		Assert.Equal("1/3 1/2", Text("_tourWidget"));
+		Do("click _btnPause", "frames 2", "click _btnRespawn");
+		Assert.Equal(0f, Speed);
+		Do("seconds 12.5");
+		Put(Checkpoint(2));
+		Assert.Equal("1/3 2/2", Text("_tourWidget"));
+		foreach (int i in new[] { 3, 0, 1 }) Put(Checkpoint(i));
+		Assert.Equal("2/3 1/2", Text("_tourWidget"));
+		Do("click _btnPause", "frames 2", "click _btnRetry", "frames 5");
+		ServerGhost();
+		Do("frames 2");
+		Vector3 at = BuggyFactory2._ghost.transform.position;
+		Do("seconds 2.5");
+		Assert.Equal(at, BuggyFactory2._ghost.transform.position);
+		Do("seconds 1");
+		Assert.NotEqual(at, BuggyFactory2._ghost.transform.position);
+	}
 }

@@ -83,7 +83,7 @@ public class WebTests : HostTest
 		Assert.Matches(@"service=fin_partie key=\S+ id_partie=1 temps=[\d.,]+ ghost=<\?xml", Output.ToString());
 
 		Do("click _btnRetry", "seconds 4");
-		Assert.Equal("1/2", Position());
+		Assert.Equal("2/2", Position());
 		Do("click _btnPause", "frames 1", "click _btnHome", "seconds 1");
 		Assert.Matches(@"service=fin_partie key=\S+ id_partie=2\r?\n", Output.ToString());
 	}
