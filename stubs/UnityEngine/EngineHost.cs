@@ -31,8 +31,8 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> _routines = new List<Coroutine>();
 		static readonly List<MonoBehaviour> _scripts = new List<MonoBehaviour>();
 		static List<MonoBehaviour> _pending = new List<MonoBehaviour>();
-		static bool _building, _dirty, _mousePrev;
-		internal static bool _prefabMode, _mouseDown, _mouseUp;
+		static bool _building, _dirty;
+		internal static bool _prefabMode, _mouseHeld, _mouseDown, _mouseUp;
 		internal static string _loadName;
 		internal static AsyncOperation _loadOp;
 		static double _fixedAcc;
@@ -74,9 +74,9 @@ namespace UnityEngine
 			// As on a device, the first touch is mouse button 0, held at its position.
 			bool held = MouseHeld || Touches.Count > 0;
 			if (Touches.Count > 0) MousePosition = new Vector3(Touches[0].x, Touches[0].y, 0f);
-			_mouseDown = held && !_mousePrev;
-			_mouseUp = !held && _mousePrev;
-			_mousePrev = held;
+			_mouseDown = held && !_mouseHeld;
+			_mouseUp = !held && _mouseHeld;
+			_mouseHeld = held;
 			WWW.Pump();
 			for (int i = 0; i < _scripts.Count; i++) Begin(_scripts[i]);
 			for (_fixedAcc += dt; _fixedAcc + 1e-7 >= Time.fixedDeltaTime; _fixedAcc -= Time.fixedDeltaTime)
@@ -98,7 +98,7 @@ namespace UnityEngine
 			foreach (GameObject g in _objects.ToArray()) if (g._t._parent is null) DestroyNow(g);
 			foreach (Object o in _all.ToArray()) o._destroyed = true;
 			_all.Clear(); _objects.Clear(); _scripts.Clear(); _routines.Clear(); _destroyQueue.Clear(); _pending.Clear(); _levels.Clear();
-			_building = _prefabMode = _dirty = _mousePrev = _mouseDown = _mouseUp = false;
+			_building = _prefabMode = _dirty = _mouseHeld = _mouseDown = _mouseUp = false;
 			_loadName = null; _loadOp = null; _fixedAcc = 0;
 			IsEditor = IsWebPlayer = false; SrcValue = ""; DataPath = DefaultDataPath;
 			ScreenWidth = 1280; ScreenHeight = 720; ProcessorCount = 2; GraphicsMemorySize = 1024; FrameLength = 1f / 60f;

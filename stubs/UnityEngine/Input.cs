@@ -6,7 +6,7 @@ namespace UnityEngine
 		public static int touchCount { get { return EngineHost.Touches.Count; } }
 		public static Touch GetTouch(int index) { return new Touch { position = EngineHost.Touches[index] }; }
 		public static Vector3 mousePosition { get { return EngineHost.MousePosition; } }
-		public static bool GetMouseButton(int button) { return button == 0 && (EngineHost.MouseHeld || EngineHost.Touches.Count > 0); }
+		public static bool GetMouseButton(int button) { return button == 0 && EngineHost._mouseHeld; }
 		// Down and Up only on the frame the button changed.
 		public static bool GetMouseButtonDown(int button) { return button == 0 && EngineHost._mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && EngineHost._mouseUp; }
