@@ -220,6 +220,8 @@ public class Boost : MonoBehaviour
 			_trs.position = _initialPosition;
 			_trs.rotation = _initialRotation;
 			_trs.localScale = Vector3.one;
+			// The next pickup flies to the buggy from full scale again.
+			_scale = 1.0f;
 			//remettre le mesh visible
 			SetVisibility(true);
 			_timerBoost = -1.0f;

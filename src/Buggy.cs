@@ -510,20 +510,21 @@ public class Buggy : MonoBehaviour
 				_car.throttle = 0;
 		}
 		
-		// Two or more fingers arm the boost and cancel reverse and steering; one or no finger
-		// disarms all three flags.
+		// Two or more fingers arm the boost and cancel reverse and steering: the start is armed once
+		// a press, and lifting them arms the end; onBoost clears each after it has run.
 		if(Input.touchCount >= 2){
-			_newBoost		= true;
+			if(!_boostPressed)
+				_newBoost	= true;
 			_boostPressed	= true;
-			_boostEnd		= true;
 			_reverseCar 	= false;
 			_car.spaceBar 	= false;
 			_car.steer		= 0.0f;
 		}
 		if(Input.touchCount <= 1){
+			if(_boostPressed)
+				_boostEnd	= true;
 			_newBoost 		= false;
 			_boostPressed	= false;
-			_boostEnd 		= false;
 		}
 		Debug.Log ("Throttle = " + _car.throttle);
 		Debug.Log ("steer = " + _car.steer);
@@ -540,8 +541,9 @@ public class Buggy : MonoBehaviour
 		if(_newBoost){
 			if(BoostManager.getBoostValue() > 0.0f &&
 				_car.WheelIsGround()){
-				// _car.sound is used here without the null check done elsewhere.
-				_car.sound.SoundBoost(true);
+				_newBoost = false;
+				if(_car.sound != null)
+					_car.sound.SoundBoost(true);
 				if (evtBoostStart != null)
 					evtBoostStart();
 			}
@@ -561,16 +563,18 @@ public class Buggy : MonoBehaviour
 		if(_boostPressed){
 			if(BoostManager.getBoostValue() <= 0.0f){
 				BoostManager.setBoostValue (0.0f);
-				_car.sound.SoundBoost(false);
+				if(_car.sound != null)
+					_car.sound.SoundBoost(false);
 				if (evtBoostEnd != null)
 					evtBoostEnd();
 			}
 		}
-		// _boostEnd is set together with _boostPressed, so evtBoostEnd also fires on every step
-		// while the boost is held.
+		// The fingers were lifted: the boost ends once.
 		if (evtBoostEnd != null && _boostEnd)
 		{
-			_car.sound.SoundBoost(false);
+			_boostEnd = false;
+			if(_car.sound != null)
+				_car.sound.SoundBoost(false);
 			evtBoostEnd();
 		}
 	}

@@ -133,9 +133,9 @@ public class BuggyFactory2
                 _ghost.transform.FindChild("Buggy/accessory1").gameObject.SetActiveRecursively(false);
                 _ghost.transform.FindChild("Buggy/accessory2").gameObject.SetActiveRecursively(false);
                 _ghost.transform.FindChild("Buggy/accessory3").gameObject.SetActiveRecursively(false);
-                if (factory._data._accessory1) _ghost.transform.FindChild("Buggy/accessory1").gameObject.SetActiveRecursively(true);
-                if (factory._data._accessory2) _ghost.transform.FindChild("Buggy/accessory2").gameObject.SetActiveRecursively(true);
-                if (factory._data._accessory3) _ghost.transform.FindChild("Buggy/accessory3").gameObject.SetActiveRecursively(true);
+                if (factory._ghostData._accessory1) _ghost.transform.FindChild("Buggy/accessory1").gameObject.SetActiveRecursively(true);
+                if (factory._ghostData._accessory2) _ghost.transform.FindChild("Buggy/accessory2").gameObject.SetActiveRecursively(true);
+                if (factory._ghostData._accessory3) _ghost.transform.FindChild("Buggy/accessory3").gameObject.SetActiveRecursively(true);
             }
             return _ghost;
         }

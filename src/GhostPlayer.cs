@@ -168,8 +168,7 @@ public class GhostPlayer : MonoBehaviour
 	
 	/// <summary>
 	/// Sets the fallback interval used in PlayUpdate. With 100 frames, the 10 intervals between
-	/// frames 0 and 10 are added onto the 0.25 start and divided by 10. With no frames it stays
-	/// 0.25.
+	/// frames 0 and 10 are averaged. With fewer than 10 frames it stays 0.25.
 	/// </summary>
 	void GetAverageFrameLenght() 
 	{
@@ -179,6 +178,8 @@ public class GhostPlayer : MonoBehaviour
 		{
 			float sampleForAverage = 0.10f;
 			int sampleLength = Mathf.FloorToInt( length*sampleForAverage );
+			if ( sampleLength > 0 )
+				_averageFrameLenght = 0.0f;
 			for ( int i=0; i<sampleLength; ++i )
 			{
 				if ( (i+1) < length )
@@ -186,7 +187,7 @@ public class GhostPlayer : MonoBehaviour
 					_averageFrameLenght += _frames[(i+1)].t - _frames[i].t;
 				}
 			}
-			_averageFrameLenght /= (length*sampleForAverage);
+			_averageFrameLenght /= Mathf.Max( sampleLength, 1 );
 		}
 	}
 	
@@ -267,8 +268,8 @@ public class GhostPlayer : MonoBehaviour
 	}
 	/// <summary>
 	/// _currsor counts down the time left in the current interval, and reaching zero selects the
-	/// next pair. Pairs run (0,1), (1,2) … (n-3,n-2), then wrap to (0,1), so the last frame is
-	/// never a target. At least two frames are required, or indexing goes out of range.
+	/// next pair. Pairs run (0,1), (1,2) … (n-2,n-1), then wrap to (0,1). At least two frames are
+	/// required, or indexing goes out of range.
 	/// </summary>
 	void PlayUpdate()
 	{
@@ -279,7 +280,7 @@ public class GhostPlayer : MonoBehaviour
 				_index = 0;	
 			}
 			int indexNext = _index + 1;
-			if ( indexNext >= _frames.Length-1 ) 
+			if ( indexNext >= _frames.Length ) 
 			{
 				indexNext = 1;
 				_index = 0;

@@ -91,6 +91,12 @@ public class RaceChecker : MonoBehaviour
 			_uiProgressBar.SetRelativeProgress(1.0f);
 			ChangeStateTo( new FSMState(this.InitGhostEnter) );
 		}
+		else if ( _www.isDone == true && _www.error != null ) 
+		{
+			// A failed download has no ghost to replay.
+			Debug.LogError("RaceChecker - ghost: " + _www.error);
+			_stateCurrent = null;
+		}
 		else if ( _www.isDone == true ) 
 		{
 			_xmlGhost = _www.text;

@@ -160,6 +160,9 @@ public class RaceTimeTrial : MonoBehaviour
 #region Event Handler - Js Communication
     void OnDebutPartieHandler(Dictionary<string, string> data)
     {
+        // The answer to a game end sent meanwhile (Retry) is its own handler's.
+        if (data["service"] != Services.GAMESTART)
+            return;
         // Unsubscribes first, so each request is handled by one response only.
         _ws.receivedHandler -= OnDebutPartieHandler;
         // The response must contain "mess_err", or the indexer throws KeyNotFoundException.
@@ -204,6 +207,8 @@ public class RaceTimeTrial : MonoBehaviour
     }
     void OnFinPartieHandler(Dictionary<string, string> data)
     {
+        if (data["service"] != Services.GAMEEND)
+            return;
         _ws.receivedHandler -= OnFinPartieHandler;
         if (data["mess_err"] != string.Empty)
         {
@@ -391,6 +396,8 @@ public class RaceTimeTrial : MonoBehaviour
                     initData.Add("temps", string.Empty + _chrono + string.Empty);
                     initData.Add("ghost", _strRecord);
 				}
+                // Only the answer to this request ends PostRaceUpdate's wait, not one to an earlier game.
+                _dataSended = false;
                 _ws.sendRequest(Services.GAMEEND, initData, false);
                 _ws.receivedHandler += OnFinPartieHandler;
             }

@@ -7,8 +7,8 @@ using UnityEngine;
 /// <summary>
 /// The game's web service client. One instance kept across level loads, as WebSceneLoader does.
 /// Each request is a form posted to the dispatch address with its service name; each XML answer
-/// becomes a dictionary (element name to its text) passed once to receivedHandler; a failed request
-/// passes its error as mess_err.
+/// becomes a dictionary (element name to its text, and `service`: the request's service) passed once to
+/// receivedHandler; a failed request passes its error as mess_err.
 /// </summary>
 public class Server : MonoBehaviour
 {
@@ -68,6 +68,7 @@ public class Server : MonoBehaviour
 		yield return www;
 		
 		Dictionary<string, string> data = new Dictionary<string, string>();
+		data["service"] = service;
 		if(www.error != null)
 		{
 			Debug.LogError("Server - " + service + ": " + www.error);

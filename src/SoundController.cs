@@ -37,8 +37,8 @@ public class SoundController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Buggy calls SoundBoost(false) on every step while the boost ends, so the loop only starts
-	/// when it is not playing already.
+	/// Buggy starts the loop once a press and stops it when the fingers lift or the gauge is empty;
+	/// the loop only starts when it is not playing already.
 	/// </summary>
 	public void SoundBoost(bool on)
 	{

@@ -1,5 +1,6 @@
 // Shared base of the tests: a fresh engine and game state, the host's levels registered, the output captured.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -7,6 +8,7 @@ using UnityEngine;
 public abstract class HostTest : IDisposable
 {
 	readonly TextWriter _console = Console.Out;
+	readonly CultureInfo _culture = CultureInfo.CurrentCulture;
 	protected readonly StringWriter Output = new StringWriter();
 
 	protected HostTest()
@@ -22,7 +24,7 @@ public abstract class HostTest : IDisposable
 		Console.SetOut(Output);
 	}
 
-	public virtual void Dispose() { Console.SetOut(_console); }
+	public virtual void Dispose() { Console.SetOut(_console); CultureInfo.CurrentCulture = _culture; }
 
 	// What a player types in the host (level NAME, click FIELD, mouse down X Y, frames N...).
 	protected static void Do(params string[] commands) { foreach (string c in commands) Host.Command(c); }

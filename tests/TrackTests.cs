@@ -1,6 +1,7 @@
 // Jobs 9 to 21 on the tracks: the race played by touches through the host's track levels, then the rules they rest on.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -135,7 +136,7 @@ public class TrackTests : HostTest
 		BoostManager.setBoostValue(0.1f);
 		Do("touch 100 360 1200 360", "seconds 0.3");
 		float boosted = Speed;
-		Assert.True(boosted > 24f && Camera.main.fov > fov + 5f);
+		Assert.True(boosted > 24f && Camera.main.fov > fov + 5f && Sound("_boost").isPlaying);
 		Do("seconds 0.4");
 		Assert.True(BoostManager.getBoostValue() == 0f && Speed < boosted);
 		Do("release");
@@ -228,6 +229,15 @@ public class TrackTests : HostTest
 		Do("seconds 5");
 		Assert.True(pickups.All(p => p.GetComponentInChildren<MeshRenderer>().enabled));
 		Assert.Equal(homes, pickups.Select(p => p.transform.position));
+
+		// Taken again after the buggy was put back elsewhere while it flew: it flies from full size once more.
+		Put(taken.transform.position - taken.transform.forward * 3f, taken.transform.rotation, 10f);
+		Do("frames 2");
+		Put(Live<CheckPointManager>()._listCheckPoint.Select(c => c.transform).OrderBy(c => (c.position - taken.transform.position).magnitude).Last());
+		Do("seconds 6");
+		Put(taken.transform.position - taken.transform.forward * 3f, taken.transform.rotation, 10f);
+		Do("frames 4");
+		Assert.True(taken.transform.localScale.x > 0.9f && taken.GetComponentInChildren<MeshRenderer>().enabled);
 	}
 
 	// Job 16: mud slows, the ramp speeds up, ice changes the wheels' grip through Car, the pit puts the buggy back, sand turns
@@ -305,24 +315,33 @@ public class TrackTests : HostTest
 		Assert.False(activator.gameObject.active || activator._rtt.active);
 	}
 
-	// Job 20: holding A plays the track animation, records the waypoints and prints the path once the loop closes.
+	// Job 20: holding A plays the track animation, records the waypoints (over those in the level, one a sample) and prints the
+	// path once the loop closes, with '.' decimals on a comma locale too.
 	[Fact]
 	public void HoldingARecordsThePathAndPrintsIt()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
 		Do("level desert", "key A", "frames 2", "key none", "seconds 1");
 		Match length = Regex.Match(Output.ToString(), @"LENGTH : (\d+)\n((?:[\d.E-]+:-?[\d.]+\|1\|-?[\d.]+\|.*\n)+)");
 		Assert.True(length.Success);
 		int n = int.Parse(length.Groups[1].Value);
 		Assert.InRange(n, 25, 40);
 		Assert.Equal(n, length.Groups[2].Value.Split('\n').Length - 1);
-		Assert.Equal(n + 1, Live<WaypointsFromAnim>()._data._controlPoints.Length);
+		Transform[] points = Live<WaypointsFromAnim>()._data._controlPoints;
+		Assert.Equal(n, points.Select(p => p.name).Distinct().Count());
+		Assert.Equal(n, points.Length);
+		string[] first = length.Groups[2].Value.Split(':', '|');
+		Assert.Equal(float.Parse(first[1], CultureInfo.InvariantCulture), points[0].position.x, 3);
+		Assert.Equal(float.Parse(first[3], CultureInfo.InvariantCulture), points[0].position.z, 3);
 	}
 
-	// Job 21: ParsePath gives lane positions and rotations along the `path` resource; Waypoints reads its control points from
-	// it (each a bare object) and answers the nearest point and the length.
+	// Job 21: ParsePath gives lane positions and rotations along the `path` resource (a file ending with a newline, read on a
+	// comma locale); Waypoints reads its control points from it (each a bare object) and answers the nearest point, the length
+	// and the point at a fraction of it, as the track's path does.
 	[Fact]
 	public void PathFilesGiveLanesAndTheNearestPoint()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
 		Do("level desert", "frames 3");
 		Assert.Equal(new Vector3(25f, 1f, 40f), ParsePath.GetPosition(50f));
 		Vector3 lane2 = ParsePath.GetPosition(25f, 2);
@@ -334,6 +353,9 @@ public class TrackTests : HostTest
 		Assert.Equal(16, path._data._controlPoints.Length);
 		Assert.Equal(260.0, path.GetWayLength(), 2);
 		Assert.True((path.GetNearestPoint(new Vector3(0f, 1f, 45f)) - new Vector3(0f, 1f, 40f)).magnitude < 1e-3f);
+		Assert.True((path.getPointAt(0.105f) - new Vector3(-25f, 1f, -12.7f)).magnitude < 1e-3f);
+		WaypointsFromAnim track = Live<WaypointsFromAnim>();
+		Assert.Equal(0.105, track.GetRelativePosition(track.getPointAt(0.105f)), 3);
 	}
 
 	// A ghost record saves as one line of XML, positions rounded down to 0.1 and rotations to 0.001, and loads back.
@@ -367,7 +389,7 @@ public class TrackTests : HostTest
 			frame.b._position = path.getPointAt((0.047f + i * 2f / 260f) % 1f);
 			record._frameList.Add(frame);
 		}
-		Dictionary<string, string> answer = new Dictionary<string, string> { { "mess_err", "" }, { "ghost", record.Save() } };
+		Dictionary<string, string> answer = new Dictionary<string, string> { { "service", Services.GAMESTART }, { "mess_err", "" }, { "ghost", record.Save() } };
 		typeof(RaceTimeTrial).GetMethod("OnDebutPartieHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Live<RaceTimeTrial>(), new object[] { answer });
 	}
 

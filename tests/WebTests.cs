@@ -42,7 +42,8 @@ public class WebTests : HostTest
 		Do("seconds 2");
 	}
 
-	// Job 8: init, buggy settings (in the editor, a login first), the bar following the bundle download, then the track.
+	// Job 8: init, buggy settings (in the editor, a login first), the bar following the bundle download, then the track; a
+	// second web start loads the same bundle again.
 	[Theory, InlineData(false), InlineData(true)]
 	public void WebStartSetsTheBuggyThenLoadsTheTrack(bool editor)
 	{
@@ -58,6 +59,9 @@ public class WebTests : HostTest
 		int login = log.IndexOf("service=login"), buggy = log.IndexOf("service=buggy");
 		Assert.True(editor ? login >= 0 && login < buggy && log.Contains("login OK") : login < 0);
 		Assert.Contains("GET /scene/w_city.unity3d", log);
+		Do("level web");
+		Until(() => Application.loadedLevelName != "web");
+		Assert.Equal("city", Application.loadedLevelName);
 	}
 
 	// Job 8: an error code from the server is logged and the error page opened.
@@ -136,5 +140,16 @@ public class WebTests : HostTest
 		Assert.Equal(download ? 7f : 0f, ghost.transform.position.x, 3);
 		Assert.Equal(1f, bar._progress);
 		Assert.Equal(download, Output.ToString().Contains("GET /ghost track=1"));
+	}
+
+	// Job 19: a ghost that cannot be downloaded (none stored for the track) is logged, and nothing is replayed.
+	[Fact]
+	public void RaceCheckerLogsAFailedDownload()
+	{
+		Serve("buggy=1");
+		EngineHost.SrcValue += "&url_ghost=" + Url("/ghost?track=2");
+		Do("level raceChecker", "seconds 1");
+		Assert.Contains("RaceChecker - ghost: 404", Output.ToString());
+		Assert.Null(BuggyFactory2._ghost);
 	}
 }
