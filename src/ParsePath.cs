@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Loads the "path" text resource. Each line has the form "index:x|y|z|qx|qy|qz|qw", and the lines
@@ -23,19 +24,20 @@ public class ParsePath : MonoBehaviour
 		
 		positions 			= new ArrayList();
 		string infos 		= Resources.Load("path").ToString();
-		string[] lignes 	= infos.Split('\n');
+		// Trailing newlines are dropped, so the file may end with one.
+		string[] lignes 	= infos.TrimEnd().Split('\n');
 		
 		count = 0;
-		// Any line without a ':' separator, an empty trailing line included, makes tmp[1] throw
-		// here.
+		// Any line without a ':' separator makes tmp[1] throw here. Decimals are '.' whatever the
+		// locale.
 		foreach(string ligne in lignes) {
 			string[] tmp 		= ligne.Split(':');
 			string[] position	= tmp[1].Split('|');
 			
 			PathPosition current 	= new PathPosition();
-			current.index 			= float.Parse(tmp[0]);
-			current.position		= new Vector3(float.Parse(position[0]), float.Parse(position[1]), float.Parse(position[2]));
-			current.rotation 		= new Quaternion(float.Parse(position[3]), float.Parse(position[4]), float.Parse(position[5]), float.Parse(position[6]));
+			current.index 			= float.Parse(tmp[0], CultureInfo.InvariantCulture);
+			current.position		= new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), float.Parse(position[2], CultureInfo.InvariantCulture));
+			current.rotation 		= new Quaternion(float.Parse(position[3], CultureInfo.InvariantCulture), float.Parse(position[4], CultureInfo.InvariantCulture), float.Parse(position[5], CultureInfo.InvariantCulture), float.Parse(position[6], CultureInfo.InvariantCulture));
 			positions.Add(current);
 			
 			count++;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.IO;
+using System.Globalization;
 using System.Collections.Generic;
 
 /// <summary>
@@ -106,18 +107,19 @@ public class PrecalculatePath : MonoBehaviour
 				    {
 				        _output.Add(_trackState.normalizedTime, transform);
 						
-						_serial += _trackState.normalizedTime + ":" +
-							transform.position.x + "|" + transform.position.y + "|" + transform.position.z + "|" + 
-							transform.rotation.x + "|" + transform.rotation.y + "|" + transform.rotation.z + "|" + 
-							transform.rotation.w + "\n";
+						// Written with '.' decimals whatever the locale, as the path readers parse it.
+						_serial += string.Format(CultureInfo.InvariantCulture, "{0}:{1}|{2}|{3}|{4}|{5}|{6}|{7}\n", _trackState.normalizedTime,
+							transform.position.x, transform.position.y, transform.position.z,
+							transform.rotation.x, transform.rotation.y, transform.rotation.z,
+							transform.rotation.w);
 						
 						if (!_listEmpty)
 						{
-							// _count was incremented before this point, so slot 0 of the existing
-							// list is never overwritten.
-							if (_list.Count > _count)
+							// _count was incremented before this point, so sample _count goes to slot
+							// _count - 1, named waypoint_<_count>.
+							if (_list.Count >= _count)
 							{
-								Transform newWayPaypoint 	= _list[((int)_count)];
+								Transform newWayPaypoint 	= _list[((int)_count) - 1];
 								
 								// Replace position
 								newWayPaypoint.position		= transform.position;
@@ -165,9 +167,9 @@ public class PrecalculatePath : MonoBehaviour
 							if (_list.Count > _count)
 							{
 								int len = (_list.Count - 1);
-								// Trims the waypoints beyond _count, down to but not including
-								// index _count.
-								for(int i = len; i > _count; i--)
+								// Trims the waypoints beyond the _count recorded, down to index
+								// _count.
+								for(int i = len; i >= _count; i--)
 								{
 									Destroy(_list[i].gameObject);
 									_list.RemoveAt(i);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.IO;
+using System.Globalization;
 using System.Collections.Generic;
 
 /// <summary>
@@ -165,9 +166,9 @@ public class Waypoints : MonoBehaviour
                 // Measure MAGNITUDE
                 wayLengthCounter += Vector3.Magnitude(p - p0);
 
-                // if wayLengthCounter exceed worldPosition , then we know the interpolated point is the previous point plus:
+                // if wayLengthCounter exceed worldPosition , then we know the interpolated point is this point less the overshoot:
                 if (wayLengthCounter >= waypathLength)
-                    return p0 + Vector3.Normalize(p - p0) * (wayLengthCounter - waypathLength);
+                    return p - Vector3.Normalize(p - p0) * (wayLengthCounter - waypathLength);
 
                 // Save Last Position
                 p0 = p;
@@ -237,9 +238,8 @@ public class Waypoints : MonoBehaviour
     }
 
 	/// <summary>
-	/// Each line must look like "label:x|y|z|qx|qy|qz|qw". A line with no ':' throws on [1], and a
-	/// trailing newline leaves an empty last line that throws the same way. float.Parse follows the
-	/// current culture's decimal separator.
+	/// Each line must look like "label:x|y|z|qx|qy|qz|qw", with '.' decimals. A line with no ':'
+	/// throws on [1]; trailing newlines are dropped first.
 	/// </summary>
 	public void GetPathInFile()
 	{
@@ -251,7 +251,7 @@ public class Waypoints : MonoBehaviour
             string str = asset != null ? asset.ToString () : null;
 			if (str != null) 
 			{
-				string[] lines = str.Split ('\n');
+				string[] lines = str.TrimEnd ().Split ('\n');
 				Transform[] tr = new Transform[lines.Length];
 				for (int i = 0; i < lines.Length; i++) 
 				{
@@ -260,8 +260,8 @@ public class Waypoints : MonoBehaviour
 					Vector3 pos;
 					Quaternion rot;
 
-					pos = new Vector3 (float.Parse(splitText[0]), float.Parse(splitText[1]), float.Parse(splitText[2]));
-					rot = new Quaternion (float.Parse(splitText[3]), float.Parse(splitText[4]), float.Parse(splitText[5]), float.Parse(splitText[6]));
+					pos = new Vector3 (float.Parse(splitText[0], CultureInfo.InvariantCulture), float.Parse(splitText[1], CultureInfo.InvariantCulture), float.Parse(splitText[2], CultureInfo.InvariantCulture));
+					rot = new Quaternion (float.Parse(splitText[3], CultureInfo.InvariantCulture), float.Parse(splitText[4], CultureInfo.InvariantCulture), float.Parse(splitText[5], CultureInfo.InvariantCulture), float.Parse(splitText[6], CultureInfo.InvariantCulture));
 					// A bare object: a copy of this one would carry this script, whose Start loads the path again.
 					Transform temp = new GameObject (name + "_" + i).transform;
 					temp.position = pos;
@@ -410,13 +410,13 @@ public class Waypoints : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The first line starts at the world origin, not at the first baked point.
+	/// Draws a line between each two baked points in turn.
 	/// </summary>
 	public void DrawBakePoints()
 	{
         Vector3 p0, p1;
 
-        p0 = Vector3.zero;
+        p0 = _bakePoints.Count > 0 ? _bakePoints[0] : Vector3.zero;
 		foreach(Vector3 point in _bakePoints)
 		{
 			p1 = point;

@@ -166,8 +166,9 @@ public class WaypointsFromAnim : MonoBehaviour
 
                 wayLengthCounter += Vector3.Magnitude(p - p0);
 
+                // Past the target: back from this point by the overshoot.
                 if (wayLengthCounter >= waypathLength)
-                    return p0 + Vector3.Normalize(p - p0) * (wayLengthCounter - waypathLength);
+                    return p - Vector3.Normalize(p - p0) * (wayLengthCounter - waypathLength);
 
 				// Save Last Position
 				p0 = p;

@@ -29,7 +29,13 @@ public class uv2File : MonoBehaviour
 	public void Init()
 	{
 		_uv2 = new List<Vector2>();
-		_name = "uv2_" + this.name + "";
+		// Objects of the same name get a number each, in the order they are set up, so each keeps
+		// its own file.
+		int same = 0;
+		foreach (uv2File other in FindObjectsOfType(typeof(uv2File)))
+			if (other != this && other.name == this.name && !string.IsNullOrEmpty(other._name))
+				same++;
+		_name = "uv2_" + this.name + (same > 0 ? "_" + same : "");
 		
 		string path = GetPath();
 		Debug.Log("Init: " + path + "");

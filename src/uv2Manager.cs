@@ -55,9 +55,10 @@ public class uv2Manager : MonoBehaviour
 	
 	private void Update ()
 	{
-		// With 25 files and a step of 10, frames process 0 to 9, 10 to 19, then 20 to 24.
+		// With 25 files and a step of 10, frames process 0 to 9, 10 to 19, then 20 to 24; nothing
+		// is counted while idle.
 		int iStep = _counter + _stepSize;
-		if(_counter < _uv2List.Count)
+		if(_counter < _uv2List.Count && _action != ACTION.IDLE)
 		{
 			for (int i=_counter; i<iStep; i++)
 		    {
