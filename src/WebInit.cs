@@ -231,6 +231,14 @@ public class WebInit : MonoBehaviour
 	{
 		_stateCurrent = new FSMState(DownloadUpdate);
 	}
+	
+	void OnDestroy()
+	{
+		// The loader's events outlive this level.
+		WebSceneLoader._evtSceneOK -= this.OnDownloadSceneOK;
+		WebSceneLoader._evtSceneError -= this.OnDownloadFailed;
+		WebSceneLoader._evtSceneDownloadStart -= this.OnDownloadStart;
+	}
 
 	
 	#endregion
@@ -241,7 +249,8 @@ public class WebInit : MonoBehaviour
 	{
 		Debug.Log("InitHandler - ENTER");
 		
-		_isInitOK = true;
+		// An error code stops the web start here, on the error page.
+		_isInitOK = data["mess_err"] == string.Empty;
 		
 		_ws.receivedHandler -= this.InitHandler;
 		
@@ -291,7 +300,7 @@ public class WebInit : MonoBehaviour
 	{
 		Debug.Log("LoginHandler - ENTER");
 		
-		_isLoginOK = true;
+		_isLoginOK = data["mess_err"] == string.Empty;
 		
 		_ws.receivedHandler -= this.LoginHandler;
 		
@@ -342,7 +351,7 @@ public class WebInit : MonoBehaviour
 	{
 		Debug.Log("BuggySettingsHandler - ENTER");
 		
-		_isBuggySettingsOK = true;
+		_isBuggySettingsOK = data["mess_err"] == string.Empty;
 		
 		_ws.receivedHandler -= this.BuggySettingsHandler;
 		

@@ -124,6 +124,14 @@ public class WebSceneLoader : MonoBehaviour
 			_evtSceneDownloadStart();	
 		}
 		
+		// The bundle of the last download is released first: a bundle cannot be loaded twice.
+		if(_downloadScene != null)
+		{
+			if(_downloadScene.assetBundle != null)
+				_downloadScene.assetBundle.Unload(false);
+			_downloadScene.Dispose();
+		}
+		
 		string url = _sceneData._url + "/scene/w_" + _sceneData._sceneName + ".unity3d";
 		// The version is the cache key; raising _buildVersion forces a fresh download instead of
 		// reusing the cached bundle.
@@ -142,8 +150,7 @@ public class WebSceneLoader : MonoBehaviour
 		}
 		
 			
-		// The bundle is loaded but never unloaded here, so requesting the same bundle again may
-		// fail while this one is still loaded.
+		// The bundle stays loaded while its level may be loaded, until the next download.
 		AssetBundle sceneBundle = _downloadScene.assetBundle;
 		sceneBundle.LoadAll();
 			

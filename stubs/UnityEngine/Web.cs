@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): WWW (real HTTP through HttpClient), WWWForm, AssetBundle (a blank placeholder).
+// Stand-in for the Unity engine (UnityEngine): WWW (real HTTP through HttpClient), WWWForm, AssetBundle (a blank placeholder;
+// as in the engine, a bundle from an address cannot be loaded again until the one loaded from it is unloaded).
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -13,6 +14,8 @@ namespace UnityEngine
 		static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		static readonly Dictionary<string, byte[]> _cache = new Dictionary<string, byte[]>();
 		static readonly List<WWW> _pending = new List<WWW>();
+		static readonly HashSet<string> _loaded = new HashSet<string>();   // addresses whose bundle is loaded
+		readonly string _url;
 		readonly Task<(byte[], string)> _task;
 		readonly string _cacheKey;
 		byte[] _bytes;
@@ -25,17 +28,33 @@ namespace UnityEngine
 		WWW(string url, WWWForm form, string cacheKey)
 		{
 			_cacheKey = cacheKey;
+			_url = url;
 			_task = Fetch(url, form);
 			_pending.Add(this);
 		}
 
-		WWW(byte[] cached) { _bytes = cached; isDone = true; }
+		WWW(byte[] cached, string url) { _bytes = cached; _url = url; isDone = true; }
 
 		public bool isDone { get; private set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public string text { get { return _bytes == null ? "" : Encoding.UTF8.GetString(_bytes).TrimStart('\uFEFF'); } }
 		public string error { get { return _error; } }
-		public AssetBundle assetBundle { get { return isDone && _error == null ? _bundle ??= new AssetBundle() : null; } }
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (!isDone || _error != null) return null;
+				if (_bundle == null)
+				{
+					if (!_loaded.Add(_url)) { Debug.LogError("AssetBundle " + _url + " is loaded already"); return null; }
+					_bundle = new AssetBundle { _url = _url };
+				}
+				return _bundle;
+			}
+		}
+
+		public void Dispose() { _bytes = null; }
+		internal static void Unload(string url) { _loaded.Remove(url); }
 
 		static async Task<(byte[], string)> Fetch(string url, WWWForm form)
 		{
@@ -60,13 +79,13 @@ namespace UnityEngine
 			_pending.Clear();
 		}
 
-		internal static void Reset() { _pending.Clear(); _cache.Clear(); }
+		internal static void Reset() { _pending.Clear(); _cache.Clear(); _loaded.Clear(); }
 
 		// Downloads once per address and version.
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
 			string key = url + "#" + version;
-			return _cache.TryGetValue(key, out byte[] b) ? new WWW(b) : new WWW(url, null, key);
+			return _cache.TryGetValue(key, out byte[] b) ? new WWW(b, url) : new WWW(url, null, key);
 		}
 
 		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace('+', ' ')); }
@@ -80,6 +99,8 @@ namespace UnityEngine
 
 	public sealed class AssetBundle : Object
 	{
+		internal string _url;
 		public Object[] LoadAll() { return new Object[0]; }
+		public void Unload(bool unloadAllLoadedObjects) { WWW.Unload(_url); }
 	}
 }
