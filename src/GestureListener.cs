@@ -17,6 +17,14 @@ public class GestureListener : MonoBehaviour
 		gestureMgr.evtSlide += OnSlide;
 	}
 	
+	private void OnDestroy ()
+	{
+		// Remove event listener, as the gesture manager may live on.
+		gestureMgr.evtTap -= OnTap;
+		gestureMgr.evtLongPress -= OnLongPress;
+		gestureMgr.evtSlide -= OnSlide;
+	}
+	
 	private void Update()
 	{
 		

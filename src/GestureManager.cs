@@ -22,6 +22,7 @@ public class GestureManager : MonoBehaviour
 	private bool _isTouchStart = false;
 	private bool _isTouchEnd = false;
 	private bool _isTouching = false;
+	private bool _isLongPress = false;
 	
 	// INSPECTOR VARIABLE.
 	public float _longPressLength = 1f;
@@ -38,6 +39,7 @@ public class GestureManager : MonoBehaviour
 		_isTouchStart = false;
 		_isTouchEnd = false;
 		_isTouching = false;
+		_isLongPress = false;
 	}
 	
 	private void Update()
@@ -56,6 +58,7 @@ public class GestureManager : MonoBehaviour
 			_touchEnd = _touchStart;
 			_touchFrame = _touchStart; 
 			_touchChrono = 0f;
+			_isLongPress = false;
 		}
 		// TOUCH IN PROGRESS.
 		else if(Input.GetMouseButton(0))
@@ -63,9 +66,9 @@ public class GestureManager : MonoBehaviour
 			_isTouching = true;
 			_touchFrame = Input.mousePosition;
 			_touchEnd = _touchFrame;
-			// Scaling by timeScale means a long press never completes while the game is paused at
-			// timeScale 0.
-			_touchChrono += Time.deltaTime * Time.timeScale;
+			// deltaTime is already scaled by timeScale, so a long press never completes while the game
+			// is paused at timeScale 0.
+			_touchChrono += Time.deltaTime;
 		}
 		// TOUCH END.
 		else if(Input.GetMouseButtonUp(0))
@@ -73,7 +76,7 @@ public class GestureManager : MonoBehaviour
 			_isTouchEnd = true;
 			_touchEnd = Input.mousePosition;
 			_touchFrame = _touchEnd;
-			_touchChrono += Time.deltaTime * Time.timeScale;
+			_touchChrono += Time.deltaTime;
 		}
         else
         {
@@ -88,6 +91,8 @@ public class GestureManager : MonoBehaviour
 		// TRIGGER LONG TAP.
 		if(_touchChrono >= _longPressLength && Vector3.Magnitude(_touchEnd-_touchStart) < _tapOffset)
 		{
+			// A press held this long is no tap when it ends.
+			_isLongPress = true;
 
 			// The timer only resets when a listener exists, so with no listener the check passes
 			// on every later frame.
@@ -113,7 +118,7 @@ public class GestureManager : MonoBehaviour
 			}
 			
 			// TRIGGER TAP.
-			if(Vector3.Magnitude(_touchEnd-_touchStart) < _tapOffset && evtTap != null)
+			if(!_isLongPress && Vector3.Magnitude(_touchEnd-_touchStart) < _tapOffset && evtTap != null)
 			{
 				evtTap(_touchStart);
 			}

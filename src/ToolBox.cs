@@ -13,14 +13,14 @@ public class ToolBox
 			GameObject child = (GameObject)null;
 			foreach (Transform leaf1 in parent)
 			{
-				if (leaf1.gameObject.name == _strChildName)
+				if (child == (GameObject)null && leaf1.gameObject.name == _strChildName)
 				{                
 					child = leaf1.gameObject;
 					return child;
 				}
 				else
 				{
-					// Stops descending into later siblings once a deeper match has been found.
+					// Once a deeper match has been found, later siblings are neither matched nor searched.
 					if (child == (GameObject)null)
 					{
 						child = ToolBox.GetChildByName(leaf1.gameObject, _strChildName);

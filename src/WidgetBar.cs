@@ -43,7 +43,7 @@ public class WidgetBar : GuiWidget {
 			_thumb.thumb.gameObject.SetActiveRecursively(false);
 			_bar.gameObject.SetActiveRecursively(false);
 		}
-		if(_progress > 0)
+		if(_progress > 0.001f)
 		{
 			_thumb.thumb.gameObject.SetActiveRecursively(true);
 			_bar.gameObject.SetActiveRecursively(true);

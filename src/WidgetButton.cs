@@ -40,13 +40,15 @@ public class WidgetButton : GuiWidget
     this.checkbox = this._slide.GetComponentInChildren<UICheckbox>();
     // Only the x of _padding is applied to the button position; its y and z are ignored, while
     // _margin is added on all three axes.
-    Vector3 position = button.transform.position;
-    position.x += this._padding.x;
-    button.transform.position = position;
-    button.transform.position += this._margin;
+    if ((Object) button != (Object) null)
+    {
+      Vector3 position = button.transform.position;
+      position.x += this._padding.x;
+      button.transform.position = position;
+      button.transform.position += this._margin;
+    }
     this._slideTrs.localScale = new Vector3(this._uniformScale, this._uniformScale, this._uniformScale);
-    // The null check comes after button has already been dereferenced above, so listeners are
-    // attached only when a UIButton was found.
+    // Listeners are attached only when a UIButton was found.
     if (!((Object) button != (Object) null))
       return;
     UIBtn uiBtn = button.gameObject.AddComponent<UIBtn>();

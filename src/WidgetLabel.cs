@@ -68,8 +68,9 @@ public class WidgetLabel : GuiWidget {
 	
 	public void Dispose()
 	{
-		_lbl.transform.position += _margin;
-		_background.transform.position += _margin;
+		// Takes back the margin that Setup added.
+		_lbl.transform.position -= _margin;
+		_background.transform.position -= _margin;
 	}
 
 	

@@ -160,20 +160,22 @@ public class MenuTests : HostTest
 		Assert.Equal((0, FilterMode.Bilinear, mipMapBias), (texture.anisoLevel, texture.filterMode, texture.mipMapBias));
 	}
 
-	// Job 22: setupProjectDirectory makes its folders under dataPath; uv2Manager saves a mesh's second UVs and loads them back.
+	// Job 22: setupProjectDirectory makes its folders under dataPath; uv2Manager saves meshes' second UVs and loads them back,
+	// each its own when two objects share a name.
 	[Fact]
 	public void ProjectToolsMakeFoldersAndKeepSecondUVs()
 	{
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "buggy-tools-" + Guid.NewGuid().ToString("N"));
-		Vector2[] saved = Enumerable.Range(0, 8).Select(i => new Vector2(i, 2 * i)).ToArray();
+		Vector2[] saved = Enumerable.Range(0, 8).Select(i => new Vector2(i, 2 * i)).ToArray(), other = saved.Reverse().ToArray();
 		uv2Manager.ACTION action = uv2Manager.ACTION.SAVE;
 		Mesh mesh = null;
 		EngineHost.RegisterLevel("tools", () =>
 		{
 			Scene.Add<setupProjectDirectory>(Scene.Obj("Setup"), "_directoryList", new[] { "Resources/uv2" });
-			GameObject rock = Scene.Box("rock");
+			GameObject rock = Scene.Box("rock"), rock2 = Scene.Box("rock");
 			rock.GetComponent<MeshFilter>().mesh.uv2 = action == uv2Manager.ACTION.SAVE ? saved : new Vector2[8];
-			Scene.Add<uv2Manager>(Scene.Obj("uv2"), "_objList", new[] { rock }, "_action", action);
+			rock2.GetComponent<MeshFilter>().mesh.uv2 = action == uv2Manager.ACTION.SAVE ? other : new Vector2[8];
+			Scene.Add<uv2Manager>(Scene.Obj("uv2"), "_objList", new[] { rock, rock2 }, "_action", action);
 		});
 		try
 		{
@@ -181,21 +183,24 @@ public class MenuTests : HostTest
 			Assert.True(File.Exists(Path.Combine(EngineHost.DataPath, "Resources/uv2/tools_uv2_rock.xml")));
 			action = uv2Manager.ACTION.LOAD;
 			Do("level tools");
-			Assert.Equal(saved, Live<MeshFilter>().sharedMesh.uv2);
+			Assert.Equal(new[] { saved, other }, UnityEngine.Object.FindObjectsOfType(typeof(MeshFilter)).Cast<MeshFilter>().Select(m => m.sharedMesh.uv2));
 		}
 		finally { Directory.Delete(EngineHost.DataPath, true); }
 	}
 
-	// Job 23: the GestureListener of "2_buggy" prints taps, long presses and slides.
+	// Job 23: the GestureListener of "2_buggy" prints taps, long presses and slides; a long press is no tap when it ends.
 	[Fact]
 	public void GestureListenerPrintsGestures()
 	{
 		Do("level 2_buggy", "mouse down 100 100", "frames 1", "mouse up 100 100", "frames 1");
 		Do("mouse down 100 100", "seconds 1.1", "mouse drag 300 100", "frames 1", "mouse up 300 100", "frames 1");
+		Do("mouse down 500 500", "seconds 1.1", "mouse up 500 500", "frames 1");
 		string log = Output.ToString();
 		Assert.Contains("OnTap (100", log);
 		Assert.Contains("OnLongPress (100", log);
 		Assert.Contains("OnSlide (-200", log);
+		Assert.Contains("OnLongPress (500", log);
+		Assert.DoesNotContain("OnTap (500", log);
 	}
 
 	// Job 24: BuggyFactory builds the chosen model at the starting point with its accessory preset.
