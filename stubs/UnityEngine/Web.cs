@@ -14,7 +14,7 @@ namespace UnityEngine
 		static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		static readonly Dictionary<string, byte[]> _cache = new Dictionary<string, byte[]>();
 		static readonly List<WWW> _pending = new List<WWW>();
-		static readonly HashSet<string> _loaded = new HashSet<string>();   // addresses whose bundle is loaded
+		internal static readonly HashSet<string> _loaded = new HashSet<string>();   // addresses whose bundle is loaded
 		readonly string _url;
 		readonly Task<(byte[], string)> _task;
 		readonly string _cacheKey;
@@ -54,7 +54,6 @@ namespace UnityEngine
 		}
 
 		public void Dispose() { _bytes = null; }
-		internal static void Unload(string url) { _loaded.Remove(url); }
 
 		static async Task<(byte[], string)> Fetch(string url, WWWForm form)
 		{
@@ -101,6 +100,6 @@ namespace UnityEngine
 	{
 		internal string _url;
 		public Object[] LoadAll() { return new Object[0]; }
-		public void Unload(bool unloadAllLoadedObjects) { WWW.Unload(_url); }
+		public void Unload(bool unloadAllLoadedObjects) { WWW._loaded.Remove(_url); }
 	}
 }
