@@ -1,4 +1,4 @@
-// Jobs 1 to 7 and 22 to 24: the menu screens, the loader and the project tools, played through the host's levels.
+// The menu screens, the loader and the project tools, played through the host's levels.
 using System;
 using System.IO;
 using System.Linq;
@@ -29,7 +29,7 @@ public class MenuTests : HostTest
 			"mouse up " + (640 + dx) + " 360", "seconds 1");
 	}
 
-	// Jobs 1 to 6: every button that leaves a screen loads the next one.
+	// Every button that leaves a screen loads the next one.
 	[Theory]
 	[InlineData("1_intro", "_buttonPlay", "2_buggy")]
 	[InlineData("1bis_lien", "_buttonPlay", "2_buggy")]
@@ -62,7 +62,7 @@ public class MenuTests : HostTest
 		Assert.Equal(new[] { tab }, tabs.Where(c => c.isChecked).Select(c => c.name));
 	}
 
-	// Job 3: Next and Prev slide the turntable out and back with another model; the arrows pulse.
+	// Next and Prev slide the turntable out and back with another model; the arrows pulse.
 	[Fact]
 	public void BuggyChoiceSlidesThroughTheModels()
 	{
@@ -79,7 +79,7 @@ public class MenuTests : HostTest
 		Assert.Equal("BUGGY3 000", Kept());
 	}
 
-	// Job 4: on the chosen model, Next steps through the eight accessory combinations and wraps; Prev wraps back.
+	// On the chosen model, Next steps through the eight accessory combinations and wraps; Prev wraps back.
 	[Fact]
 	public void AccessoryChoiceStepsThroughTheEightCombinations()
 	{
@@ -110,7 +110,7 @@ public class MenuTests : HostTest
 		Assert.Equal(shown, Shown());
 	}
 
-	// Job 5: the screen opens with Jungle checked; a track button keeps its track and leaves only its own checkbox checked.
+	// The screen opens with Jungle checked; a track button keeps its track and leaves only its own checkbox checked.
 	[Fact]
 	public void TrackChoiceChecksOneTrack()
 	{
@@ -126,7 +126,7 @@ public class MenuTests : HostTest
 		}
 	}
 
-	// Job 7: the loader loads the chosen track while its bar follows the progress.
+	// The loader loads the chosen track while its bar follows the progress.
 	[Fact]
 	public void LoaderLoadsTheChosenTrackWithTheBar()
 	{
@@ -146,7 +146,7 @@ public class MenuTests : HostTest
 		Assert.True(rises > 1);
 	}
 
-	// Job 22: PlatformSettings picks mobile on the default dual-core 1 GB device, mobileLow on a single-core 256 MB one, and sets the textures for it.
+	// PlatformSettings picks mobile on the default dual-core 1 GB device, mobileLow on a single-core 256 MB one, and sets the textures for it.
 	[Theory]
 	[InlineData(false, "mobile", 0.5f)]
 	[InlineData(true, "mobileLow", 1f)]
@@ -160,7 +160,7 @@ public class MenuTests : HostTest
 		Assert.Equal((0, FilterMode.Bilinear, mipMapBias), (texture.anisoLevel, texture.filterMode, texture.mipMapBias));
 	}
 
-	// Job 22: setupProjectDirectory makes its folders under dataPath; uv2Manager saves meshes' second UVs and loads them back,
+	// SetupProjectDirectory makes its folders under dataPath; uv2Manager saves meshes' second UVs and loads them back,
 	// each its own when two objects share a name.
 	[Fact]
 	public void ProjectToolsMakeFoldersAndKeepSecondUVs()
@@ -188,7 +188,7 @@ public class MenuTests : HostTest
 		finally { Directory.Delete(EngineHost.DataPath, true); }
 	}
 
-	// Job 23: the GestureListener of "2_buggy" prints taps, long presses and slides; a long press is no tap when it ends.
+	// The GestureListener of "2_buggy" prints taps, long presses and slides; a long press is no tap when it ends.
 	[Fact]
 	public void GestureListenerPrintsGestures()
 	{
@@ -203,7 +203,7 @@ public class MenuTests : HostTest
 		Assert.DoesNotContain("OnTap (500", log);
 	}
 
-	// Job 24: BuggyFactory builds the chosen model at the starting point with its accessory preset.
+	// BuggyFactory builds the chosen model at the starting point with its accessory preset.
 	[Theory]
 	[InlineData("SIMPLE", false, false)]
 	[InlineData("AILERONS", false, true)]

@@ -1,4 +1,4 @@
-// Jobs 9 to 21 on the tracks: the race played by touches through the host's track levels, then the rules they rest on.
+// The race on the tracks, played by touches through the host's track levels, then the rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -49,7 +49,7 @@ public class TrackTests : HostTest
 		Do("release");
 	}
 
-	// Job 9: the track builds the chosen model, with its chosen accessories, at the start point.
+	// The track builds the chosen model, with its chosen accessories, at the start point.
 	[Fact]
 	public void BuggySpawnsTheChosenModelAtTheStart()
 	{
@@ -61,7 +61,7 @@ public class TrackTests : HostTest
 		Assert.Equal(Live<BuggySetup>()._data._startingPoint.position, Car.position);
 	}
 
-	// Job 10: fade and intro camera, 3-2-1, the race widgets; Pause, Resume, Respawn, Retry (back to the countdown), Home.
+	// Fade and intro camera, 3-2-1, the race widgets; Pause, Resume, Respawn, Retry (back to the countdown), Home.
 	[Fact]
 	public void RaceRunsFromTheIntroThroughPauseRetryAndHome()
 	{
@@ -98,7 +98,7 @@ public class TrackTests : HostTest
 		Assert.Equal("1bis_lien", Application.loadedLevelName);
 	}
 
-	// Jobs 10 and 14: three laps driven by touches end with the results; the run is saved as XML and replayed, the camera on it.
+	// Three laps driven by touches end with the results; the run is saved as XML and replayed, the camera on it.
 	[Fact]
 	public void ThreeLapsByTouchEndWithTheResultsAndTheReplay()
 	{
@@ -116,7 +116,7 @@ public class TrackTests : HostTest
 		Assert.NotEqual(at, ghost.transform.position);
 	}
 
-	// Job 11: with no finger the buggy drives off by itself and the camera follows; a finger on the right or left third steers,
+	// With no finger the buggy drives off by itself and the camera follows; a finger on the right or left third steers,
 	// the reverse button backs up, two fingers boost past the top speed while the gauge lasts, widening the camera; a flipped
 	// buggy is set upright, one stuck in the air is put back on the path after 5 s.
 	[Fact]
@@ -156,7 +156,7 @@ public class TrackTests : HostTest
 		Assert.True((Car.position - Live<WaypointsFromAnim>().GetNearestPoint(Car.position)).magnitude < 0.01f);
 	}
 
-	// Job 12: a skipped checkpoint warns, facing backwards shows the wrong-way sign, straying too far or taking a checkpoint out
+	// A skipped checkpoint warns, facing backwards shows the wrong-way sign, straying too far or taking a checkpoint out
 	// of order puts the buggy back at the current checkpoint.
 	[Fact]
 	public void CheckpointsWarnAndPutTheBuggyBack()
@@ -214,7 +214,7 @@ public class TrackTests : HostTest
 		Assert.InRange(frames, 180, 190);
 	}
 
-	// Job 13: a pickup flies to the buggy, fills the gauge shown on the boost bar, and comes back after its delay.
+	// A pickup flies to the buggy, fills the gauge shown on the boost bar, and comes back after its delay.
 	[Fact]
 	public void BoostPickupFillsTheGaugeAndComesBack()
 	{
@@ -240,7 +240,7 @@ public class TrackTests : HostTest
 		Assert.True(taken.transform.localScale.x > 0.9f && taken.GetComponentInChildren<MeshRenderer>().enabled);
 	}
 
-	// Job 16: mud slows, the ramp speeds up, ice changes the wheels' grip through Car, the pit puts the buggy back, sand turns
+	// Mud slows, the ramp speeds up, ice changes the wheels' grip through Car, the pit puts the buggy back, sand turns
 	// the dust on and off, and the track's drag reaches Car.
 	[Fact]
 	public void TrackZonesActOnTheBuggy()
@@ -264,7 +264,7 @@ public class TrackTests : HostTest
 		Assert.True((Car.position - Checkpoint(0).position).magnitude < 0.1f);
 	}
 
-	// Job 17: dust behind the moving buggy, particles on the ramp (a contact begun slow too) and in the mud, the crash sound
+	// Dust behind the moving buggy, particles on the ramp (a contact begun slow too) and in the mud, the crash sound
 	// at its strength, skid marks while sliding, the blob shadow, UV scale and scroll, spinning and followed objects, the front
 	// camera on the path (the new buggy's after Retry), the quad.
 	[Fact]
@@ -301,7 +301,7 @@ public class TrackTests : HostTest
 		Assert.Equal(Live<WaypointsFromAnim>().GetNearestPoint(Car.position), Live<BuggyCameraFront>().transform.position);
 	}
 
-	// Job 18: the reticle follows the buggy on the map; MinimapActivator keeps its view hidden, as its _isNeeded says.
+	// The reticle follows the buggy on the map; MinimapActivator keeps its view hidden, as its _isNeeded says.
 	[Fact]
 	public void MinimapReticleFollowsTheBuggy()
 	{
@@ -315,7 +315,7 @@ public class TrackTests : HostTest
 		Assert.False(activator.gameObject.active || activator._rtt.active);
 	}
 
-	// Job 20: holding A plays the track animation, records the waypoints (over those in the level, one a sample) and prints the
+	// Holding A plays the track animation, records the waypoints (over those in the level, one a sample) and prints the
 	// path once the loop closes, with '.' decimals on a comma locale too.
 	[Fact]
 	public void HoldingARecordsThePathAndPrintsIt()
@@ -335,7 +335,7 @@ public class TrackTests : HostTest
 		Assert.Equal(float.Parse(first[3], CultureInfo.InvariantCulture), points[0].position.z, 3);
 	}
 
-	// Job 21: ParsePath gives lane positions and rotations along the `path` resource (a file ending with a newline, read on a
+	// ParsePath gives lane positions and rotations along the `path` resource (a file ending with a newline, read on a
 	// comma locale); Waypoints reads its control points from it (each a bare object) and answers the nearest point, the length
 	// and the point at a fraction of it, as the track's path does.
 	[Fact]
@@ -393,7 +393,7 @@ public class TrackTests : HostTest
 		typeof(RaceTimeTrial).GetMethod("OnDebutPartieHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Live<RaceTimeTrial>(), new object[] { answer });
 	}
 
-	// Jobs 10 and 14: against a server ghost the position is 2/2 while it leads (its laps counted as it wraps past the start),
+	// Against a server ghost the position is 2/2 while it leads (its laps counted as it wraps past the start),
 	// 1/2 once the buggy passes it, even wide of a corner; Respawn from Pause starts from rest; after Retry the ghost waits
 	// until the race starts.
 	[Fact]

@@ -1,4 +1,4 @@
-// Jobs 8, 15 and 19: the web start, the server reporting and the race checker, against the game server stand-in on a free port.
+// The web start, the server reporting and the race checker, against the game server stand-in on a free port.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,7 +42,7 @@ public class WebTests : HostTest
 		Do("seconds 2");
 	}
 
-	// Job 8: init, buggy settings (in the editor, a login first), the bar following the bundle download, then the track; a
+	// Init, buggy settings (in the editor, a login first), the bar following the bundle download, then the track; a
 	// second web start loads the same bundle again.
 	[Theory, InlineData(false), InlineData(true)]
 	public void WebStartSetsTheBuggyThenLoadsTheTrack(bool editor)
@@ -64,7 +64,7 @@ public class WebTests : HostTest
 		Assert.Equal("city", Application.loadedLevelName);
 	}
 
-	// Job 8: an error code from the server is logged and the error page opened.
+	// An error code from the server is logged and the error page opened.
 	[Theory]
 	[InlineData(false, "init", "ERR99", "erreur serveur")]
 	[InlineData(false, "buggy", "ERR97", "problème de session")]
@@ -76,7 +76,7 @@ public class WebTests : HostTest
 		Assert.Contains("webservice error: " + code + "\n" + message + "\nOpenURL http", Output.ToString().Replace("\r", ""));
 	}
 
-	// Jobs 8 and 15: a request that cannot reach the server is answered with its error: the race still ends with the
+	// A request that cannot reach the server is answered with its error: the race still ends with the
 	// results, and the web start opens the error page.
 	[Fact]
 	public void ServerGoneStillEndsTheRaceAndOpensTheErrorPage()
@@ -94,7 +94,7 @@ public class WebTests : HostTest
 		Assert.Contains("OpenURL http", log.Substring(log.IndexOf("Server - init: ")));
 	}
 
-	// Job 15: game start at each countdown (boosts and the best ghost from the answer), game end with time and ghost, or without when left.
+	// Game start at each countdown (boosts and the best ghost from the answer), game end with time and ghost, or without when left.
 	[Fact]
 	public void RaceReportsStartAndEndToTheServer()
 	{
@@ -115,7 +115,7 @@ public class WebTests : HostTest
 		Assert.Matches(@"service=fin_partie key=\S+ id_partie=2\r?\n", Output.ToString());
 	}
 
-	// Job 19: the ghost from url_ghost (posted to the server first), or else the built-in one, replayed with the camera on it.
+	// The ghost from url_ghost (posted to the server first), or else the built-in one, replayed with the camera on it.
 	[Theory, InlineData(true), InlineData(false)]
 	public async Task RaceCheckerReplaysTheGhost(bool download)
 	{
@@ -142,7 +142,7 @@ public class WebTests : HostTest
 		Assert.Equal(download, Output.ToString().Contains("GET /ghost track=1"));
 	}
 
-	// Job 19: a ghost that cannot be downloaded (none stored for the track) is logged, and nothing is replayed.
+	// A ghost that cannot be downloaded (none stored for the track) is logged, and nothing is replayed.
 	[Fact]
 	public void RaceCheckerLogsAFailedDownload()
 	{
