@@ -48,7 +48,7 @@ public class Boost : MonoBehaviour
 		// -1 marks the timer as idle; IdleReSpawnEnter sets it to 0 to start counting and the
 		// respawn puts it back to -1.
 		_timerBoost   = -1;
-		_collider	  = (Collider)collider;
+		_collider	  = collider;
 		_renderer	  = gameObject.GetComponentsInChildren<MeshRenderer>();
 		// The AudioSource is added at runtime, so the clip and volume are read only once, here;
 		// changing _bling or _blingVolume later has no effect.
@@ -112,13 +112,13 @@ public class Boost : MonoBehaviour
 	/// </param>
 	private void SetVisibility(bool visibility)
 	{
-		foreach (MeshRenderer i in _renderer)
+		foreach (MeshRenderer meshRenderer in _renderer)
 		{
 			// The collider is switched together with the meshes, so a hidden pickup cannot be
 			// triggered again while respawning. It is set inside the loop, so with no child
 			// MeshRenderer the collider is never toggled.
 			_collider.enabled   = visibility;
-    		i.enabled	  		= visibility;
+    		meshRenderer.enabled	= visibility;
 		}
 	}
 

@@ -164,28 +164,28 @@ public class Buggy : MonoBehaviour
 	void Update () 
 	{
 		switch(_state){
-		case 0: //PRERACE
+		case (int)states.PRERACE:
 			BuggyStop();
 			break;
-		case 1: //DRIVING
+		case (int)states.DRIVING:
 			GetInput();
 			_car.updateCar();
 			// Position tests run only once the waypoint path reports itself accessible.
 			if(_waypoint.Accessible())
 				TestPosition();
 			break;
-		case 2: //CRASHING
+		case (int)states.CRASHING:
 			_car.updateCar();
 			break;
-		case 3: //PAUSE
+		case (int)states.PAUSE:
 			BuggyStop();
 			BuggyPause();
 			
 			break;
-		case 4: //RECOVERING
+		case (int)states.RECOVERING:
 			BuggyStop();
 			break;
-		case 5: //POSTRACE
+		case (int)states.POSTRACE:
 			BuggyStop();
 			break;
 		default:
@@ -200,22 +200,22 @@ public class Buggy : MonoBehaviour
 	void FixedUpdate()
 	{
 		switch(_state){
-		case 0: //PRERACE
+		case (int)states.PRERACE:
 			break;
-		case 1: //DRIVING
+		case (int)states.DRIVING:
 			_car.FixedupdateCar();
 			TestBlocking();
 			// Boosting runs in FixedUpdate because it applies a rigidbody force.
 			onBoost();
 			break;
-		case 2: //CRASHING
+		case (int)states.CRASHING:
 			_car.FixedupdateCar();
 			break;
-		case 3: //PAUSE
+		case (int)states.PAUSE:
 			break;
-		case 4: //RECOVERING
+		case (int)states.RECOVERING:
 			break;
-		case 5: //POSTRACE
+		case (int)states.POSTRACE:
 			break;
 		default:
 			break;
@@ -247,7 +247,7 @@ public class Buggy : MonoBehaviour
 	public void Prerace()
 	{
 		//state = _Prerace
-		changeState(0);
+		changeState((int)states.PRERACE);
 	}
 	/// <summary>
 	/// Buggies the is driving.
@@ -256,11 +256,11 @@ public class Buggy : MonoBehaviour
 	{
 		// Leaving pause restores the velocities saved by OnPause, since BuggyStop zeroed them
 		// every frame while paused.
-		if(_state == 3){
+		if(_state == (int)states.PAUSE){
 			_car.rigidbody.velocity = _pauseVelocity;
 			_car.rigidbody.angularVelocity = _pauseAngularVelocity;
 		}
-		changeState(1);
+		changeState((int)states.DRIVING);
 	}
 	/// <summary>
 	/// Buggies the is post race
@@ -268,7 +268,7 @@ public class Buggy : MonoBehaviour
 	public void Postrace()
 	{
 		//state = _Postrace
-		changeState(5);
+		changeState((int)states.POSTRACE);
 	}
 	/// <summary>
 	/// Buggies the pausement.
@@ -281,7 +281,7 @@ public class Buggy : MonoBehaviour
 		_pauseVelocity = _car.rigidbody.velocity;
 		_pauseAngularVelocity = _car.rigidbody.angularVelocity;
 		//state = _OnPause
-		changeState(3);
+		changeState((int)states.PAUSE);
 	}
 	#endregion
 	
@@ -355,11 +355,9 @@ public class Buggy : MonoBehaviour
 	/// </summary>
 	private float DistanceBuggySpline(Vector3 vec)
 	{
-		float f;
-		f = Mathf.Sqrt((vec.x - _trs.position.x) * (vec.x - _trs.position.x)+
+		return Mathf.Sqrt((vec.x - _trs.position.x) * (vec.x - _trs.position.x)+
 				   	   (vec.z - _trs.position.z) * (vec.z - _trs.position.z)+
 				       (vec.y - _trs.position.y) * (vec.y - _trs.position.y));
-		return f;
 	}
 	/// <summary>
 	/// Tests the position.
@@ -367,7 +365,7 @@ public class Buggy : MonoBehaviour
 	private void TestPosition()
 	{
 		Vector3 nearest 	= _waypoint.GetNearestPoint(_trs.position);
-		Vector3 relativeToNearest = _waypoint.GetLookAtPoint(_trs.position);
+		Vector3 lookAtPoint = _waypoint.GetLookAtPoint(_trs.position);
 		float relativePoint = _waypoint.GetRelativePosition(nearest);
 		float dis = Vector3.SqrMagnitude(nearest - _trs.position);
 		
@@ -403,7 +401,7 @@ public class Buggy : MonoBehaviour
 			if(_warning != null)
 				_warning();
 		}
-		else if(Vector3.Dot (Vector3.Normalize(relativeToNearest - nearest), _trs.TransformDirection(Vector3.forward)) < 0.0f){
+		else if(Vector3.Dot (Vector3.Normalize(lookAtPoint - nearest), _trs.TransformDirection(Vector3.forward)) < 0.0f){
 			if(_timerWrongDirection >= 1.0f){
 				if(_wrongDirection != null)
 					_wrongDirection();

@@ -197,7 +197,7 @@ public class RaceTimeTrial : MonoBehaviour
 
             if (data.ContainsKey("boosts"))
             {
-                _boost = (string)data["boosts"];
+                _boost = data["boosts"];
                 // float.Parse throws on non-numeric text. For example, "50" sets a boost value of
                 // 1.0.
                 float value = float.Parse(_boost);
@@ -377,7 +377,7 @@ public class RaceTimeTrial : MonoBehaviour
         {
             if (_ws._isInit == true)
             {
-                Dictionary<string, string> initData     = new Dictionary<string, string>();
+                Dictionary<string, string> endData     = new Dictionary<string, string>();
 
                 if (_idPartie != null)
                 {
@@ -386,19 +386,19 @@ public class RaceTimeTrial : MonoBehaviour
                     _idPartie = _idPartie.Replace("\n", string.Empty);
                     _idPartie = _idPartie.Replace("\r", string.Empty);
                     _idPartie = _idPartie.Replace("\t", string.Empty);
-                    if (_idPartie != string.Empty || _idPartie != string.Empty)
-                        initData.Add("id_partie", _idPartie);
+                    if (_idPartie != string.Empty)
+                        endData.Add("id_partie", _idPartie);
                 }
 
                 // Only a completed race sends total time and ghost. Otherwise only the id is sent.
                 if (isComplet == true)
 				{
-                    initData.Add("temps", string.Empty + _chrono + string.Empty);
-                    initData.Add("ghost", _strRecord);
+                    endData.Add("temps", string.Empty + _chrono + string.Empty);
+                    endData.Add("ghost", _strRecord);
 				}
                 // Only the answer to this request ends PostRaceUpdate's wait, not one to an earlier game.
                 _dataSended = false;
-                _ws.sendRequest(Services.GAMEEND, initData, false);
+                _ws.sendRequest(Services.GAMEEND, endData, false);
                 _ws.receivedHandler += OnFinPartieHandler;
             }
         }
