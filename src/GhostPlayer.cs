@@ -19,7 +19,7 @@ public class GhostPlayer : MonoBehaviour
 	private int						_index;
 	private bool					_startGhost;
 	private GameObject				_buggyGhost;
-	private string					_ghostXmlPath;
+	private string					_ghostXml;
 	
 	private FSMState				_stateCurrent;
 	private FSMState				_stateExit;
@@ -39,7 +39,7 @@ public class GhostPlayer : MonoBehaviour
 	/// </summary>
 	public void SetupGhost (string xml) 
 	{
-		_ghostXmlPath = xml;
+		_ghostXml = xml;
 		ChangeStateTo(new FSMState(this.GhostEnter));
 	}
 	
@@ -101,9 +101,9 @@ public class GhostPlayer : MonoBehaviour
 	
 	void LogRecord()
 	{
-		foreach ( GhostFrame record in _record._frameList )
+		foreach ( GhostFrame frame in _record._frameList )
 		{
-			record.Log();
+			frame.Log();
 		}
 	}
 	
@@ -216,7 +216,7 @@ public class GhostPlayer : MonoBehaviour
 	{
 		// If Load throws, _stateCurrent is still GhostEnter, so the load is retried on every
 		// FixedUpdate.
-		_record = GhostRecord.Load( _ghostXmlPath );
+		_record = GhostRecord.Load( _ghostXml );
 		_frames = _record._frameList.ToArray();
 		_index = 0;
 		
@@ -416,10 +416,10 @@ public class GhostPlayer : MonoBehaviour
 		{
 			GameObject.Destroy( src );
 		}
-		Collider[] sc = buggy.GetComponentsInChildren<Collider>();
-		foreach ( Collider scs2 in sc ) 
+		Collider[] buggyColliders = buggy.GetComponentsInChildren<Collider>();
+		foreach ( Collider buggyCollider in buggyColliders ) 
 		{
-			GameObject.Destroy( scs2 );
+			GameObject.Destroy( buggyCollider );
 		}
 	}
 }

@@ -62,36 +62,35 @@ public class ParsePath : MonoBehaviour
 		float closeBsup 	= 0;
 		float closeB 		= 0;
 		
-		float d 	= (float)percent / 100.0f;
+		float d 	= percent / 100.0f;
 		float l 	= 0;
 		float r 	= count - 1.0f;
-		float m		= (float)Mathf.Floor((float)count / 2.0f);
+		float m		= Mathf.Floor(count / 2.0f);
 		bool found 	= false;
 		
 		while (!found) {
 			if (m >= count - 1) {
 				m = count - 1;
 				
-				float[] result = new float[3]{m, m, m};
-				return result;
+				return new float[3]{m, m, m};
 			}
 			
-			PathPosition mDecimal 	= positions[(int)(m)] as PathPosition;
+			PathPosition mKey 	= positions[(int)(m)] as PathPosition;
 			float mAddOne			= (m < count - 1 ? m + 1 : m);
 			PathPosition mAdd 		= positions[(int)(mAddOne)] as PathPosition;
 			
-			if (mDecimal.index <= d && mAdd.index >= d) {
+			if (mKey.index <= d && mAdd.index >= d) {
 				closeBinf 	= m;
 				closeBsup 	= mAddOne;
 				
 				// On a tie it picks the lower key m.
-				closeB		= ((d - mDecimal.index > mAdd.index - d) ? mAddOne : m);
+				closeB		= ((d - mKey.index > mAdd.index - d) ? mAddOne : m);
 
 				found 		= true;
 			}
 			
 			if (!found) {
-				if (mDecimal.index > d) {
+				if (mKey.index > d) {
 					r 	= m;
 				}
 				else {
@@ -99,12 +98,11 @@ public class ParsePath : MonoBehaviour
 				}
 				
 				// m can become fractional; the (int) cast below rounds it down.
-				m = l + (float)((r - l) / 2);
+				m = l + (r - l) / 2;
 			}
     	}
 		
-		float[] resul = new float[3]{closeB, closeBinf, closeBsup};
-		return resul;
+		return new float[3]{closeB, closeBinf, closeBsup};
 	}
 	
 	/// <summary>

@@ -119,40 +119,40 @@ public class PrecalculatePath : MonoBehaviour
 							// _count - 1, named waypoint_<_count>.
 							if (_list.Count >= _count)
 							{
-								Transform newWayPaypoint 	= _list[((int)_count) - 1];
+								Transform newWaypoint 	= _list[((int)_count) - 1];
 								
 								// Replace position
-								newWayPaypoint.position		= transform.position;
-								newWayPaypoint.rotation		= transform.rotation;
+								newWaypoint.position		= transform.position;
+								newWaypoint.rotation		= transform.rotation;
 							}
 							else
 							{
 								// Add to scene
-								Transform newWayPaypoint 	= Instantiate(_objectBase, transform.position, transform.rotation) as Transform;
-								newWayPaypoint.parent		= _objectWaypointsParent;
-								newWayPaypoint.name			= "waypoint_" + _count;
+								Transform newWaypoint 	= Instantiate(_objectBase, transform.position, transform.rotation) as Transform;
+								newWaypoint.parent		= _objectWaypointsParent;
+								newWaypoint.name			= "waypoint_" + _count;
 								
 								// Replace position
-								newWayPaypoint.position		= transform.position;
-								newWayPaypoint.rotation		= transform.rotation;
+								newWaypoint.position		= transform.position;
+								newWaypoint.rotation		= transform.rotation;
 								
 								// Add to list
-								_list.Add(newWayPaypoint);
+								_list.Add(newWaypoint);
 							}
 						}
 						else
 						{
 							// Add to scene
-							Transform newWayPaypoint 	= Instantiate(_objectBase, transform.position, transform.rotation) as Transform;
-							newWayPaypoint.parent		= _objectWaypointsParent;
-							newWayPaypoint.name			= "waypoint_" + _count;
+							Transform newWaypoint 	= Instantiate(_objectBase, transform.position, transform.rotation) as Transform;
+							newWaypoint.parent		= _objectWaypointsParent;
+							newWaypoint.name			= "waypoint_" + _count;
 							
 							// Replace position
-							newWayPaypoint.position		= transform.position;
-							newWayPaypoint.rotation		= transform.rotation;
+							newWaypoint.position		= transform.position;
+							newWaypoint.rotation		= transform.rotation;
 							
 							// Add to list
-							_list.Add(newWayPaypoint);
+							_list.Add(newWaypoint);
 						}
 					}
 					
