@@ -14,7 +14,7 @@ public class BuggyDustFX : MonoBehaviour
 	
 	public 		Vector3		_offset;
 	
-	private		float		_f;
+	private		float		_showTime;
 
 	private		Buggy 		_buggyTarget;
 	private		Car	 		_car;
@@ -31,7 +31,7 @@ public class BuggyDustFX : MonoBehaviour
 		// until they fade.
 		_ps.enableEmission  = false;
 		_buggyTarget = null;
-		_f= 0;
+		_showTime= 0;
 	}
 
 	private void Update()
@@ -71,7 +71,7 @@ public class BuggyDustFX : MonoBehaviour
 	//show particle
 	private void Show()
 	{
-		_f += Time.deltaTime;
+		_showTime += Time.deltaTime;
 
 		_particle.transform.position = _buggyTarget.transform.position + _buggyTarget.transform.TransformDirection(_offset);
 		_particle.transform.rotation = _buggyTarget.transform.rotation;
@@ -82,7 +82,7 @@ public class BuggyDustFX : MonoBehaviour
 	//hide particle
 	private void Hide()
 	{
-		_f = 0;
+		_showTime = 0;
 		_ps.enableEmission = false;
 	}
 }

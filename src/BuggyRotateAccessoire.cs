@@ -31,7 +31,7 @@ public class BuggyRotateAccessoire : MonoBehaviour {
 		
 		// Number of combinations is 2 to the accessory count: 3 accessories gives 8, matching
 		// cases 1 to 8 in ActualizeAccessory.
-		_combination = (int)Mathf.Pow(2, (float)_data._numberAccessory);
+		_combination = (int)Mathf.Pow(2, _data._numberAccessory);
 		_currentCombination = 1;
 		
 		_slideLeft = false;

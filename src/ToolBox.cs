@@ -10,20 +10,20 @@ public class ToolBox
 	public static GameObject GetChildByName(GameObject _goParent, string _strChildName)
 		{
 			Transform parent = _goParent.transform;
-			GameObject child = (GameObject)null;
-			foreach (Transform leaf1 in parent)
+			GameObject child = null;
+			foreach (Transform leaf in parent)
 			{
-				if (child == (GameObject)null && leaf1.gameObject.name == _strChildName)
+				if (child == null && leaf.gameObject.name == _strChildName)
 				{                
-					child = leaf1.gameObject;
+					child = leaf.gameObject;
 					return child;
 				}
 				else
 				{
 					// Once a deeper match has been found, later siblings are neither matched nor searched.
-					if (child == (GameObject)null)
+					if (child == null)
 					{
-						child = ToolBox.GetChildByName(leaf1.gameObject, _strChildName);
+						child = ToolBox.GetChildByName(leaf.gameObject, _strChildName);
 					}
 				}
 			}

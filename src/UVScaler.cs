@@ -6,13 +6,13 @@ public class UVScaler : MonoBehaviour {
 	public float		_minScale		= 1;
 	public float		_maxScale		= 2;
 	public string 		textureName		= "_MainTex";
-	private Vector2   	uvOffset 		= Vector2.one;
+	private Vector2   	uvScale 		= Vector2.one;
 
 	void Start() 
 	{
 		// Pulls the starting value of 1 into the min–max range before the first frame.
-		uvOffset.x = Mathf.Clamp(uvOffset.x, _minScale, _maxScale);
-		uvOffset.y = Mathf.Clamp(uvOffset.y, _minScale, _maxScale);
+		uvScale.x = Mathf.Clamp(uvScale.x, _minScale, _maxScale);
+		uvScale.y = Mathf.Clamp(uvScale.y, _minScale, _maxScale);
 	}
 
 	void Update() 
@@ -21,20 +21,20 @@ public class UVScaler : MonoBehaviour {
 
 	void LateUpdate()
 	{
-		uvOffset.x += uvScaleRate.x * Time.deltaTime;
-		uvOffset.y += uvScaleRate.y * Time.deltaTime;
+		uvScale.x += uvScaleRate.x * Time.deltaTime;
+		uvScale.y += uvScaleRate.y * Time.deltaTime;
 
-		uvOffset.x = Mathf.Clamp(uvOffset.x, _minScale, _maxScale);
-		uvOffset.y = Mathf.Clamp(uvOffset.y, _minScale, _maxScale);
+		uvScale.x = Mathf.Clamp(uvScale.x, _minScale, _maxScale);
+		uvScale.y = Mathf.Clamp(uvScale.y, _minScale, _maxScale);
 		// Reaching the max wraps back to the min, so the scale climbs from min to max and repeats.
-		if(uvOffset.x == _maxScale)
-			uvOffset.x = _minScale;
+		if(uvScale.x == _maxScale)
+			uvScale.x = _minScale;
 
-		if(uvOffset.y == _maxScale)
-			uvOffset.y = _minScale;
+		if(uvScale.y == _maxScale)
+			uvScale.y = _minScale;
 
 		foreach (Material m in _materials) { 
-			m.SetTextureScale(textureName, uvOffset); 
+			m.SetTextureScale(textureName, uvScale); 
 		}
 	}
 }
