@@ -70,7 +70,7 @@ public class GuiScreen : MonoBehaviour {
 		int uiLayerMask = 1 << _uiLayer; // build the layer mask for our camera to use
 		
 		// retrieves all the existing cameras / to setup the new one correctly
-		float minDepth = -1;
+		float maxDepth = -1;
 		bool noCameraRendering = true;
 		bool managingAudioListener = true;
 		Camera[] cameras = Resources.FindObjectsOfTypeAll(typeof(Camera)) as Camera[];
@@ -84,7 +84,7 @@ public class GuiScreen : MonoBehaviour {
 			if (cameras[i].name == "SceneCamera") continue;
 
 			// retrieves the depth of the existing cameras to create the new one just in front of them all
-			minDepth = Mathf.Max (minDepth, cameras[i].depth);
+			maxDepth = Mathf.Max (maxDepth, cameras[i].depth);
 
 			// remove the ui layer mask (to ensure we won't display our ui by the "main camera" for example)
 			if ((_uiLayer != 0) && (cameras[i].cullingMask != uiLayerMask))
@@ -107,7 +107,7 @@ public class GuiScreen : MonoBehaviour {
 	
 		// create our camera game object inside the root gameobject created just before
 		_uiCamera = NGUITools.AddChild<Camera> (goUiRoot);
-		_uiCamera.depth = minDepth + 1f;
+		_uiCamera.depth = maxDepth + 1f;
 		_uiCamera.backgroundColor = Color.grey;
 		_uiCamera.cullingMask = uiLayerMask;
 		_uiCamera.orthographicSize = 1f;

@@ -3,7 +3,7 @@ using UnityEngine;
 public class WidgetBar : GuiWidget {
 	public float _progress;
 	
-	private UISlider 		_thumb;
+	private UISlider 		_slider;
 	private UIFilledSprite	_bar;
 	#region Unity methode
 	
@@ -20,10 +20,10 @@ public class WidgetBar : GuiWidget {
 	
 	protected override void Setup()
 	{
-		_thumb = _slide.GetComponentInChildren<UISlider>();
+		_slider = _slide.GetComponentInChildren<UISlider>();
 		_bar = _slide.GetComponentInChildren<UIFilledSprite>();
 		
-		_thumb.sliderValue = _progress;
+		_slider.sliderValue = _progress;
 		_bar.fillAmount = _progress;
 	}
 	
@@ -35,17 +35,17 @@ public class WidgetBar : GuiWidget {
 		
 		_progress = Mathf.Clamp(f, 0.0f, 1.0f);
 		
-		_thumb.sliderValue = this._progress;
+		_slider.sliderValue = this._progress;
 		_bar.fillAmount = this._progress;
 		
 		if(_progress <= 0.001f)
 		{
-			_thumb.thumb.gameObject.SetActiveRecursively(false);
+			_slider.thumb.gameObject.SetActiveRecursively(false);
 			_bar.gameObject.SetActiveRecursively(false);
 		}
 		if(_progress > 0.001f)
 		{
-			_thumb.thumb.gameObject.SetActiveRecursively(true);
+			_slider.thumb.gameObject.SetActiveRecursively(true);
 			_bar.gameObject.SetActiveRecursively(true);
 		}
 	}

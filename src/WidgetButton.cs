@@ -40,7 +40,7 @@ public class WidgetButton : GuiWidget
     this.checkbox = this._slide.GetComponentInChildren<UICheckbox>();
     // Only the x of _padding is applied to the button position; its y and z are ignored, while
     // _margin is added on all three axes.
-    if ((Object) button != (Object) null)
+    if (button != null)
     {
       Vector3 position = button.transform.position;
       position.x += this._padding.x;
@@ -49,7 +49,7 @@ public class WidgetButton : GuiWidget
     }
     this._slideTrs.localScale = new Vector3(this._uniformScale, this._uniformScale, this._uniformScale);
     // Listeners are attached only when a UIButton was found.
-    if (!((Object) button != (Object) null))
+    if (button == null)
       return;
     UIBtn uiBtn = button.gameObject.AddComponent<UIBtn>();
     uiBtn.evtBtnClick += new BaseEvent(this.OnGuiClicked);

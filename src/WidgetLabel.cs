@@ -76,11 +76,11 @@ public class WidgetLabel : GuiWidget {
 	
 	public void setText(string name, string text)
 	{
-		foreach(UILabel temp in _slide.GetComponentsInChildren<UILabel>())
+		foreach(UILabel label in _slide.GetComponentsInChildren<UILabel>())
 			{
-				if(temp.name == name )
+				if(label.name == name )
 				{
-					temp.text = text;
+					label.text = text;
 				}
 			}
 	}
